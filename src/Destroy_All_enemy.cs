@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Waits for its sound to finish, then deals 500 damage to every direct child of EnemiesContainer.
+/// It then deactivates itself, so the strike lands once per activation.
+/// </summary>
+public class Destroy_All_enemy : MonoBehaviour
+{
+    public Transform EnemiesContainer;
+    public GameObject FlashLigh;
+    void Update()
+    {
+        if (!GetComponent<AudioSource>().isPlaying)
+        {
+            for (int i = 0; i < EnemiesContainer.childCount; i++)
+            {
+                EnemiesContainer.GetChild(i).SendMessage("Damage", 500, SendMessageOptions.DontRequireReceiver);
+            }
+
+            CameraNoise.instance.StartNoising();
+            FlashLigh.SetActive(true);
+            gameObject.SetActive(false);
+        }
+    }
+}
