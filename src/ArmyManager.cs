@@ -159,11 +159,12 @@ public class ArmyManager : MonoBehaviour
         DestroyAllArmy();
 
 
-        // Chosen units are zeroed here without being added back to Values[0]. Free fighters are
-        // refilled to their Values[3] stock on every open.
+        // Chosen and deployed units are zeroed here without being added back to Values[0]. Free
+        // fighters are refilled to their Values[3] stock on every open.
         for(int i=0; i< fighter.Length; i++)
         {
             fighter[i].Values[1] = 0;
+            fighter[i].Values[2] = 0;
             if(fighter[i].Free)
                 fighter[i].Values[0] = fighter[i].Values[3];
         }
@@ -399,7 +400,7 @@ public class ArmyManager : MonoBehaviour
         {
 			FightersRemainingCount += fighter [i].Values [1];
 			// Must run after the battle, because Values[1] and Values[2] are only reset when the
-			// roster or map opens again.
+			// roster opens again.
 			fighter [i].Values [0] += fighter [i].Values [1] + fighter [i].Values [2];
 		}
 
