@@ -2,8 +2,8 @@
 // The engine's core: scenes, waking (Awake/OnEnable/Start), the frame's phases, messages, Invoke, coroutines, Destroy.
 
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.EventSystems;
 
@@ -14,7 +14,6 @@ namespace UnityEngine
         internal readonly string Name;
         internal readonly int BuildIndex;
         internal readonly List<GameObject> Objects = new List<GameObject>();   // creation order
-        internal bool Loaded = true;
 
         internal SceneData(string name, int buildIndex)
         {
@@ -23,23 +22,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The message methods of a script type, found once by reflection (private ones and base classes too).</summary>
+    /// <summary>The message methods of a script type, found by reflection (private ones and base classes too).</summary>
     internal sealed class ScriptInfo
     {
         const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         internal MethodInfo Awake, OnEnable, Start, Update, OnTriggerEnter, OnTriggerExit, OnMouseDown, OnWillRenderObject;
 
-        internal sealed class Message
-        {
-            internal MethodInfo NoArg;
-            internal MethodInfo OneArg;
-            internal Type ArgType;
-        }
-
         static readonly Dictionary<Type, ScriptInfo> s_Infos = new Dictionary<Type, ScriptInfo>();
-        static readonly Dictionary<(Type, string), MethodInfo> s_NoArg = new Dictionary<(Type, string), MethodInfo>();
-        static readonly Dictionary<(Type, string), Message> s_Messages = new Dictionary<(Type, string), Message>();
 
         internal static ScriptInfo Get(Type type)
         {
@@ -63,62 +53,41 @@ namespace UnityEngine
             return info;
         }
 
-        /// <summary>A method of that name and parameter types on the script or a base below MonoBehaviour.</summary>
         internal static MethodInfo FindMethod(Type type, string name, Type[] parameters)
         {
-            if (parameters.Length == 0)
+            for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
             {
-                if (s_NoArg.TryGetValue((type, name), out MethodInfo cached))
-                {
-                    return cached;
-                }
-            }
-            MethodInfo found = null;
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-            {
-                found = t.GetMethod(name, Declared, null, parameters, null);
+                MethodInfo found = t.GetMethod(name, Declared, null, parameters, null);
                 if (found != null)
                 {
-                    break;
+                    return found;
                 }
             }
-            if (parameters.Length == 0)
-            {
-                s_NoArg[(type, name)] = found;
-            }
-            return found;
+            return null;
         }
 
-        /// <summary>The SendMessage targets: a method of that name with no parameter, and one with one parameter.</summary>
-        internal static Message FindMessage(Type type, string name)
+        internal static void FindMessage(Type type, string name, out MethodInfo noArg, out MethodInfo oneArg)
         {
-            if (s_Messages.TryGetValue((type, name), out Message msg))
-            {
-                return msg;
-            }
-            msg = new Message();
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            noArg = oneArg = null;
+            for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(Declared))
                 {
-                    if (m.Name != name || m.IsGenericMethodDefinition)
+                    if (m.Name != name)
                     {
                         continue;
                     }
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 0 && msg.NoArg == null)
+                    int n = m.GetParameters().Length;
+                    if (n == 0 && noArg == null)
                     {
-                        msg.NoArg = m;
+                        noArg = m;
                     }
-                    else if (ps.Length == 1 && msg.OneArg == null)
+                    else if (n == 1 && oneArg == null)
                     {
-                        msg.OneArg = m;
-                        msg.ArgType = ps[0].ParameterType;
+                        oneArg = m;
                     }
                 }
             }
-            s_Messages[(type, name)] = msg;
-            return msg;
         }
     }
 
@@ -132,7 +101,6 @@ namespace UnityEngine
             public MonoBehaviour Target;
             public string Method;
             public double Due;
-            public long Seq;
         }
 
         struct DestroyRecord
@@ -141,16 +109,13 @@ namespace UnityEngine
             public double Due;
         }
 
-        // Registered content and the loaded scene.
         internal static readonly List<KeyValuePair<string, Action>> Scenes = new List<KeyValuePair<string, Action>>();
         internal static readonly Dictionary<string, Object> Resources = new Dictionary<string, Object>();
         internal static SceneData ActiveScene;
         internal static bool Building;          // a scene builder is running: nothing wakes yet
         internal static int ScriptDepth;        // > 0 inside a frame or a script call: new objects join the scene
         static int s_PendingLoad = -1;
-        static long s_Order;
 
-        // Time.
         internal static double TimeNow;
         internal static float DeltaTime;
         internal static float TimeScale = 1f;
@@ -158,18 +123,16 @@ namespace UnityEngine
 
         // Input for the current frame, and what the host set for the next one.
         internal static HashSet<KeyCode> KeysNow = new HashSet<KeyCode>();
-        static HashSet<KeyCode> s_KeysPending = new HashSet<KeyCode>();
+        internal static HashSet<KeyCode> KeysPending = new HashSet<KeyCode>();
         internal static bool MouseDownNow;
         internal static Vector3 MousePosition;
-        static bool s_ClickPending;
-        static Vector3 s_ClickPoint;
+        internal static bool ClickPending;
+        internal static Vector3 ClickPoint;
 
-        // Services.
         internal static bool QuitRequested;
-        internal static string DeviceId = NewDeviceId();
+        internal static string DeviceId = Guid.NewGuid().ToString("N");
         internal static int QualityLevel = 5;
 
-        // Live lists (lazily compacted after destroys).
         internal static readonly List<Collider> Colliders = new List<Collider>();
         internal static readonly List<Rigidbody> Rigidbodies = new List<Rigidbody>();
         internal static readonly List<Camera> Cameras = new List<Camera>();
@@ -180,22 +143,8 @@ namespace UnityEngine
         static readonly List<InvokeRecord> s_Invokes = new List<InvokeRecord>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<DestroyRecord> s_Destroys = new List<DestroyRecord>();
-        static long s_InvokeSeq;
         static bool s_AnyDestroyed;
-        static MonoBehaviour[] s_UpdateBuffer = new MonoBehaviour[256];
-        static readonly Dictionary<Type, Type[]> s_Required = new Dictionary<Type, Type[]>();
 
-        static string NewDeviceId()
-        {
-            return Guid.NewGuid().ToString("N");
-        }
-
-        // ---------------------------------------------------------------- errors and script calls
-
-        internal static void ReportError(string message)
-        {
-            Console.WriteLine("error: " + message);
-        }
 
         internal static void ReportException(Exception e)
         {
@@ -203,10 +152,9 @@ namespace UnityEngine
             {
                 e = e.InnerException;
             }
-            ReportError(e.GetType().Name + ": " + e.Message);
+            Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
         }
 
-        /// <summary>Calls a script method; an exception is printed and the game goes on.</summary>
         internal static void Call(MonoBehaviour target, MethodInfo method, object[] args)
         {
             ScriptDepth++;
@@ -224,40 +172,14 @@ namespace UnityEngine
             }
         }
 
-        // ---------------------------------------------------------------- objects, components, waking
 
         internal static void OnGameObjectCreated(GameObject go)
         {
-            go.m_Order = ++s_Order;
-            SceneData scene = Building || ScriptDepth > 0 ? ActiveScene : null;
-            if (scene != null)
+            if (Building || ScriptDepth > 0)
             {
-                go.m_Scene = scene;
-                scene.Objects.Add(go);
+                go.m_Scene = ActiveScene;
+                ActiveScene?.Objects.Add(go);
             }
-        }
-
-        internal static long NextOrder()
-        {
-            return ++s_Order;
-        }
-
-        internal static Type[] RequiredComponents(Type type)
-        {
-            if (!s_Required.TryGetValue(type, out Type[] required))
-            {
-                List<Type> list = new List<Type>();
-                foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                {
-                    if (rc.m_Type0 != null)
-                    {
-                        list.Add(rc.m_Type0);
-                    }
-                }
-                required = list.ToArray();
-                s_Required[type] = required;
-            }
-            return required;
         }
 
         internal static void OnComponentAdded(Component c)
@@ -289,10 +211,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Brings a component's active state up to date: active = enabled, on an object active in hierarchy, in a
-        /// loaded scene. A MonoBehaviour becoming active gets Awake (first time only) then OnEnable.
-        /// </summary>
+        // Active = enabled, on an object active in hierarchy, in a loaded scene; a script becoming active gets Awake (once), then OnEnable.
         internal static void Refresh(Component c)
         {
             if (Building)
@@ -300,10 +219,6 @@ namespace UnityEngine
                 return;
             }
             GameObject go = c.m_GameObject;
-            if (go == null)
-            {
-                return;
-            }
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null && !go.m_HierActive)
             {
@@ -352,20 +267,16 @@ namespace UnityEngine
         /// <summary>Recomputes activeInHierarchy for the object and its subtree, waking or stopping components.</summary>
         internal static void RefreshTree(GameObject go)
         {
-            Transform parent = go.m_Transform.m_Parent;
+            Transform self = go.m_Transform;
+            Transform parent = self.m_Parent;
             go.m_HierActive = !go.m_Destroyed && go.m_ActiveSelf && (parent == null || parent.m_GameObject.m_HierActive);
             List<Component> comps = go.m_Components;
             for (int i = 0; i < comps.Count; i++)
             {
                 Refresh(comps[i]);
             }
-            List<Transform> children = go.m_Transform.m_Children;
-            if (children.Count == 0)
-            {
-                return;
-            }
-            Transform self = go.m_Transform;
-            foreach (Transform child in children.ToArray())
+            // A script woken here may reparent children: only those still under this object go on.
+            foreach (Transform child in self.m_Children.ToArray())
             {
                 if (ReferenceEquals(child.m_Parent, self))
                 {
@@ -402,14 +313,9 @@ namespace UnityEngine
             }
         }
 
-        // ---------------------------------------------------------------- messages
 
         internal static void SendMessage(GameObject go, string methodName, object value, bool hasValue, SendMessageOptions options)
         {
-            if (go == null || go.m_Destroyed)
-            {
-                return;
-            }
             bool received = false;
             if (go.m_HierActive)
             {
@@ -421,106 +327,65 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    ScriptInfo.Message msg = ScriptInfo.FindMessage(mb.GetType(), methodName);
-                    if (hasValue && msg.OneArg != null && Accepts(msg.ArgType, value))
+                    ScriptInfo.FindMessage(mb.GetType(), methodName, out MethodInfo noArg, out MethodInfo oneArg);
+                    if (hasValue && oneArg != null && oneArg.GetParameters()[0].ParameterType.IsInstanceOfType(value))
                     {
                         received = true;
-                        Call(mb, msg.OneArg, new object[] { value });
+                        Call(mb, oneArg, new object[] { value });
                     }
-                    else if (msg.NoArg != null)
+                    else if (noArg != null)
                     {
                         received = true;
-                        Call(mb, msg.NoArg, null);
+                        Call(mb, noArg, null);
                     }
                 }
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
-                ReportError("SendMessage " + methodName + " has no receiver!");
+                Console.WriteLine("error: SendMessage " + methodName + " has no receiver!");
             }
         }
 
-        static bool Accepts(Type parameter, object value)
-        {
-            if (value == null)
-            {
-                return !parameter.IsValueType || Nullable.GetUnderlyingType(parameter) != null;
-            }
-            return parameter.IsInstanceOfType(value);
-        }
-
-        static void SendToScripts(GameObject go, Func<ScriptInfo, MethodInfo> pick)
+        internal static void SendToScripts(GameObject go, Func<ScriptInfo, MethodInfo> pick, object[] args)
         {
             List<Component> comps = go.m_Components;
             int count = comps.Count;
             for (int i = 0; i < count && i < comps.Count; i++)
             {
-                if (comps[i] is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed && go.m_HierActive)
+                if (comps[i] is MonoBehaviour mb && mb.m_Awoken && mb.Live && go.m_HierActive)
                 {
                     MethodInfo m = pick(ScriptInfo.Get(mb.GetType()));
                     if (m != null)
                     {
-                        Call(mb, m, null);
+                        Call(mb, m, args);
                     }
                 }
             }
         }
 
-        // ---------------------------------------------------------------- Invoke and coroutines
 
         internal static void AddInvoke(MonoBehaviour target, string method, float delay)
         {
-            s_Invokes.Add(new InvokeRecord { Target = target, Method = method, Due = TimeNow + delay, Seq = ++s_InvokeSeq });
+            s_Invokes.Add(new InvokeRecord { Target = target, Method = method, Due = TimeNow + delay });
         }
 
+        // Due invokes run by due time, then in the order they were asked for; one whose object is gone is dropped.
         static void ProcessInvokes()
         {
-            if (s_Invokes.Count == 0)
-            {
-                return;
-            }
             double now = TimeNow + Epsilon;
-            List<InvokeRecord> due = null;
-            int kept = 0;
-            for (int i = 0; i < s_Invokes.Count; i++)
-            {
-                InvokeRecord r = s_Invokes[i];
-                if (!r.Target.Live)
-                {
-                    continue;   // cancelled: its object is gone
-                }
-                if (r.Due <= now)
-                {
-                    if (due == null)
-                    {
-                        due = new List<InvokeRecord>();
-                    }
-                    due.Add(r);
-                }
-                else
-                {
-                    s_Invokes[kept++] = r;
-                }
-            }
-            s_Invokes.RemoveRange(kept, s_Invokes.Count - kept);
-            if (due == null)
+            s_Invokes.RemoveAll(r => !r.Target.Live);
+            List<InvokeRecord> due = s_Invokes.FindAll(r => r.Due <= now);
+            if (due.Count == 0)
             {
                 return;
             }
-            due.Sort((a, b) => a.Due != b.Due ? a.Due.CompareTo(b.Due) : a.Seq.CompareTo(b.Seq));
-            foreach (InvokeRecord r in due)
+            s_Invokes.RemoveAll(r => r.Due <= now);
+            foreach (InvokeRecord r in due.OrderBy(r => r.Due))
             {
-                if (!r.Target.Live)
+                if (r.Target.Live)
                 {
-                    continue;
+                    Call(r.Target, ScriptInfo.FindMethod(r.Target.GetType(), r.Method, Type.EmptyTypes), null);
                 }
-                MethodInfo m = ScriptInfo.FindMethod(r.Target.GetType(), r.Method, Type.EmptyTypes);
-                if (m == null)
-                {
-                    ReportError("Trying to Invoke method: " + r.Target.GetType().Name + "." + r.Method + " couldn't be called.");
-                    continue;
-                }
-                Call(r.Target, m, null);
             }
         }
 
@@ -530,59 +395,33 @@ namespace UnityEngine
             Step(co);
         }
 
-        // Runs the coroutine up to its next yield; a yielded IEnumerator runs first, to its end.
         static void Step(Coroutine co)
         {
             ScriptDepth++;
             try
             {
-                while (!co.m_Done)
+                bool more;
+                try
                 {
-                    IEnumerator top = co.m_Stack.Peek();
-                    bool more;
-                    try
-                    {
-                        more = top.MoveNext();
-                    }
-                    catch (Exception e)
-                    {
-                        ReportException(e);
-                        Finish(co);
-                        return;
-                    }
-                    if (co.m_Done)
-                    {
-                        return;
-                    }
-                    if (!more)
-                    {
-                        co.m_Stack.Pop();
-                        if (co.m_Stack.Count == 0)
-                        {
-                            Finish(co);
-                            return;
-                        }
-                        continue;
-                    }
-                    object yielded = top.Current;
-                    co.m_ResumeFrame = FrameIndex + 1;
-                    co.m_ResumeTime = double.NegativeInfinity;
-                    co.m_WaitFor = null;
-                    if (yielded is IEnumerator nested)
-                    {
-                        co.m_Stack.Push(nested);
-                        continue;
-                    }
-                    if (yielded is WaitForSeconds wait)
-                    {
-                        co.m_ResumeTime = TimeNow + wait.m_Seconds;
-                    }
-                    else if (yielded is Coroutine other)
-                    {
-                        co.m_WaitFor = other;
-                    }
-                    return;     // null, WWW (already done) or anything else: the next frame
+                    more = co.m_Routine.MoveNext();
                 }
+                catch (Exception e)
+                {
+                    ReportException(e);
+                    more = false;
+                }
+                if (co.m_Done)
+                {
+                    return;
+                }
+                if (!more)
+                {
+                    Finish(co);
+                    return;
+                }
+                // null, WWW (already done) or anything else: the next frame.
+                co.m_ResumeFrame = FrameIndex + 1;
+                co.m_ResumeTime = co.m_Routine.Current is WaitForSeconds wait ? TimeNow + wait.m_Seconds : double.NegativeInfinity;
             }
             finally
             {
@@ -593,20 +432,12 @@ namespace UnityEngine
         static void Finish(Coroutine co)
         {
             co.m_Done = true;
-            if (co.m_Owner.m_Coroutines != null)
-            {
-                co.m_Owner.m_Coroutines.Remove(co);
-            }
+            co.m_Owner.m_Coroutines.Remove(co);
         }
 
         static void ProcessCoroutines()
         {
-            if (s_Coroutines.Count == 0)
-            {
-                return;
-            }
-            Coroutine[] running = s_Coroutines.ToArray();
-            foreach (Coroutine co in running)
+            foreach (Coroutine co in s_Coroutines.ToArray())
             {
                 if (co.m_Done)
                 {
@@ -618,76 +449,38 @@ namespace UnityEngine
                     Finish(co);
                     continue;
                 }
-                if (FrameIndex < co.m_ResumeFrame || TimeNow + Epsilon < co.m_ResumeTime
-                    || (co.m_WaitFor != null && !co.m_WaitFor.m_Done))
+                if (FrameIndex >= co.m_ResumeFrame && TimeNow + Epsilon >= co.m_ResumeTime)
                 {
-                    continue;
+                    Step(co);
                 }
-                Step(co);
             }
             s_Coroutines.RemoveAll(c => c.m_Done);
         }
 
-        // ---------------------------------------------------------------- Destroy
 
         internal static void Destroy(Object obj, float delay)
         {
-            if (ReferenceEquals(obj, null) || obj.m_Destroyed)
-            {
-                return;
-            }
+            // A prefab (a registered asset) is never destroyed; scripts may pass one (e.g. a Resources.Load result).
             GameObject owner = obj as GameObject ?? (obj as Component)?.m_GameObject;
-            if (owner != null && owner.m_IsAsset)
+            if (!obj.m_Destroyed && owner?.m_IsAsset != true)
             {
-                return;     // assets are not destroyed
+                s_Destroys.Add(new DestroyRecord { Target = obj, Due = TimeNow + Math.Max(0f, delay) });
             }
-            if (obj is Transform)
-            {
-                ReportError("Destroying the transform component is not allowed.");
-                return;
-            }
-            s_Destroys.Add(new DestroyRecord { Target = obj, Due = TimeNow + Math.Max(0f, delay) });
         }
 
         static void ProcessDestroys()
         {
-            if (s_Destroys.Count > 0)
+            double now = TimeNow + Epsilon;
+            List<DestroyRecord> due = s_Destroys.FindAll(r => r.Due <= now);
+            s_Destroys.RemoveAll(r => r.Due <= now);
+            foreach (DestroyRecord r in due)
             {
-                double now = TimeNow + Epsilon;
-                List<Object> due = null;
-                int kept = 0;
-                for (int i = 0; i < s_Destroys.Count; i++)
-                {
-                    DestroyRecord r = s_Destroys[i];
-                    if (r.Due <= now)
-                    {
-                        if (due == null)
-                        {
-                            due = new List<Object>();
-                        }
-                        due.Add(r.Target);
-                    }
-                    else
-                    {
-                        s_Destroys[kept++] = r;
-                    }
-                }
-                s_Destroys.RemoveRange(kept, s_Destroys.Count - kept);
-                if (due != null)
-                {
-                    foreach (Object o in due)
-                    {
-                        DestroyNow(o);
-                    }
-                }
+                DestroyNow(r.Target);
             }
             if (s_AnyDestroyed)
             {
                 s_AnyDestroyed = false;
-                if (ActiveScene != null)
-                {
-                    ActiveScene.Objects.RemoveAll(g => g.m_Destroyed);
-                }
+                ActiveScene?.Objects.RemoveAll(g => g.m_Destroyed);
                 Colliders.RemoveAll(c => c.m_Destroyed);
                 Rigidbodies.RemoveAll(c => c.m_Destroyed);
                 Cameras.RemoveAll(c => c.m_Destroyed);
@@ -708,19 +501,13 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 Transform t = go.m_Transform;
-                if (t.m_Parent != null)
-                {
-                    t.m_Parent.m_Children.Remove(t);
-                    t.m_Parent = null;
-                }
+                t.m_Parent?.m_Children.Remove(t);
+                t.m_Parent = null;
                 MarkDestroyed(go);
             }
             else if (obj is Component c)
             {
-                if (c.m_GameObject != null)
-                {
-                    c.m_GameObject.m_Components.Remove(c);
-                }
+                c.m_GameObject.m_Components.Remove(c);
                 Kill(c);
             }
             else
@@ -751,13 +538,9 @@ namespace UnityEngine
                 c.m_Active = false;
                 c.OnEngineDisable();
             }
-            if (c is MonoBehaviour mb)
-            {
-                mb.StopCoroutinesInternal();
-            }
+            (c as MonoBehaviour)?.StopCoroutinesInternal();
         }
 
-        // ---------------------------------------------------------------- the frame
 
         internal static void RunFrame()
         {
@@ -767,16 +550,18 @@ namespace UnityEngine
                 FrameIndex++;
                 DeltaTime = (float)(FrameSeconds * TimeScale);
 
-                HashSet<KeyCode> keys = KeysNow;
-                KeysNow = s_KeysPending;
-                s_KeysPending = keys;
-                s_KeysPending.Clear();
-                MouseDownNow = s_ClickPending;
-                if (s_ClickPending)
+                KeysNow = KeysPending;
+                KeysPending = new HashSet<KeyCode>();
+                MouseDownNow = ClickPending;
+                if (ClickPending)
                 {
-                    s_ClickPending = false;
-                    MousePosition = s_ClickPoint;
-                    MouseDownAt(s_ClickPoint);
+                    ClickPending = false;
+                    MousePosition = ClickPoint;
+                    Camera cam = Camera.main;
+                    if (cam != null && Physics.Raycast(cam.ScreenPointToRay(ClickPoint), out RaycastHit hit, float.PositiveInfinity))
+                    {
+                        SendToScripts(hit.collider.m_GameObject, info => info.OnMouseDown, null);
+                    }
                 }
 
                 StartPhase();
@@ -790,9 +575,7 @@ namespace UnityEngine
                 ProcessDestroys();
                 if (s_PendingLoad >= 0)
                 {
-                    int index = s_PendingLoad;
-                    s_PendingLoad = -1;
-                    LoadNow(index);
+                    LoadNow(s_PendingLoad);
                 }
 
                 TimeNow += FrameSeconds * TimeScale;
@@ -802,19 +585,6 @@ namespace UnityEngine
             finally
             {
                 ScriptDepth--;
-            }
-        }
-
-        static void MouseDownAt(Vector3 screenPoint)
-        {
-            Camera cam = Camera.main;
-            if (cam == null)
-            {
-                return;
-            }
-            if (Physics.Raycast(cam.ScreenPointToRay(screenPoint), out RaycastHit hit, float.PositiveInfinity))
-            {
-                SendToScripts(hit.collider.m_GameObject, info => info.OnMouseDown);
             }
         }
 
@@ -844,7 +614,6 @@ namespace UnityEngine
                     ScriptInfo info = ScriptInfo.Get(mb.GetType());
                     if (info.Update != null)
                     {
-                        mb.m_Update = MakeUpdate(mb, info.Update);
                         s_Updaters.Add(mb);
                     }
                     if (info.Start != null)
@@ -860,38 +629,13 @@ namespace UnityEngine
             }
         }
 
-        static Action MakeUpdate(MonoBehaviour mb, MethodInfo m)
-        {
-            if (m.ReturnType == typeof(void))
-            {
-                return (Action)Delegate.CreateDelegate(typeof(Action), mb, m);
-            }
-            return () => m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, null, null);
-        }
-
         static void UpdatePhase()
         {
-            int n = s_Updaters.Count;
-            if (s_UpdateBuffer.Length < n)
+            foreach (MonoBehaviour mb in s_Updaters.ToArray())
             {
-                s_UpdateBuffer = new MonoBehaviour[n * 2];
-            }
-            s_Updaters.CopyTo(s_UpdateBuffer);
-            for (int i = 0; i < n; i++)
-            {
-                MonoBehaviour mb = s_UpdateBuffer[i];
-                s_UpdateBuffer[i] = null;
-                if (!mb.m_Active || mb.m_Destroyed)
+                if (mb.m_Active && !mb.m_Destroyed)
                 {
-                    continue;
-                }
-                try
-                {
-                    mb.m_Update();
-                }
-                catch (Exception e)
-                {
-                    ReportException(e);
+                    Call(mb, ScriptInfo.Get(mb.GetType()).Update, null);
                 }
             }
         }
@@ -899,74 +643,36 @@ namespace UnityEngine
         // For each active camera: OnWillRenderObject of the enabled scripts on objects with an enabled Renderer.
         static void RenderPhase()
         {
-            if (s_RenderListeners.Count == 0)
-            {
-                return;
-            }
             MonoBehaviour[] listeners = s_RenderListeners.ToArray();
-            Camera[] cams = Cameras.ToArray();
-            try
+            foreach (Camera cam in Cameras.ToArray())
             {
-                foreach (Camera cam in cams)
+                if (!cam.m_Active || cam.m_Destroyed)
                 {
-                    if (!cam.m_Active || cam.m_Destroyed)
+                    continue;
+                }
+                Camera.s_Current = cam;
+                foreach (MonoBehaviour mb in listeners)
+                {
+                    if (mb.m_Active && !mb.m_Destroyed && mb.m_GameObject.m_Components.Exists(c => c is Renderer r && r.enabled && !r.m_Destroyed))
                     {
-                        continue;
-                    }
-                    Camera.s_Current = cam;
-                    foreach (MonoBehaviour mb in listeners)
-                    {
-                        if (mb.m_Active && !mb.m_Destroyed && HasEnabledRenderer(mb.m_GameObject))
-                        {
-                            Call(mb, ScriptInfo.Get(mb.GetType()).OnWillRenderObject, null);
-                        }
+                        Call(mb, ScriptInfo.Get(mb.GetType()).OnWillRenderObject, null);
                     }
                 }
             }
-            finally
-            {
-                Camera.s_Current = null;
-            }
+            Camera.s_Current = null;
         }
 
-        static bool HasEnabledRenderer(GameObject go)
-        {
-            foreach (Component c in go.m_Components)
-            {
-                if (c is Renderer r && r.enabled && !r.m_Destroyed)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        // ---------------------------------------------------------------- scenes
 
         internal static int SceneIndex(string name)
         {
-            for (int i = 0; i < Scenes.Count; i++)
-            {
-                if (Scenes[i].Key == name)
-                {
-                    return i;
-                }
-            }
-            return -1;
+            return Scenes.FindIndex(s => s.Key == name);
         }
 
-        /// <summary>Asks for a scene load at the end of the frame.</summary>
-        internal static void RequestLoad(int index, string label)
+        internal static void RequestLoad(int index)
         {
-            if (index < 0 || index >= Scenes.Count)
-            {
-                ReportError("Scene '" + label + "' couldn't be loaded because it has not been added to the build settings");
-                return;
-            }
             s_PendingLoad = index;
         }
 
-        /// <summary>Removes the current scene, builds the new one, prints "scene: NAME" and wakes it.</summary>
         internal static void LoadNow(int index)
         {
             s_PendingLoad = -1;
@@ -977,25 +683,14 @@ namespace UnityEngine
             Building = true;
             try
             {
-                if (entry.Value != null)
-                {
-                    entry.Value();
-                }
+                entry.Value();
             }
             finally
             {
                 Building = false;
             }
             Console.WriteLine("scene: " + entry.Key);
-            List<GameObject> roots = new List<GameObject>();
-            foreach (GameObject go in scene.Objects)
-            {
-                if (go.m_Transform.m_Parent == null)
-                {
-                    roots.Add(go);
-                }
-            }
-            foreach (GameObject root in roots)
+            foreach (GameObject root in scene.Objects.FindAll(g => g.m_Transform.m_Parent == null))
             {
                 if (!root.m_Destroyed && root.m_Transform.m_Parent == null)
                 {
@@ -1006,12 +701,11 @@ namespace UnityEngine
 
         static void UnloadActive()
         {
-            SceneData scene = ActiveScene;
-            if (scene == null)
+            if (ActiveScene == null)
             {
                 return;
             }
-            foreach (GameObject go in scene.Objects)
+            foreach (GameObject go in ActiveScene.Objects)
             {
                 go.m_Destroyed = true;
                 go.m_HierActive = false;
@@ -1019,14 +713,10 @@ namespace UnityEngine
                 {
                     c.m_Destroyed = true;
                     c.m_Active = false;
-                    if (c is MonoBehaviour mb)
-                    {
-                        mb.StopCoroutinesInternal();
-                    }
+                    (c as MonoBehaviour)?.StopCoroutinesInternal();
                 }
             }
-            scene.Objects.Clear();
-            scene.Loaded = false;
+            ActiveScene.Objects.Clear();
             ActiveScene = null;
             ClearRuntime();
         }
@@ -1052,7 +742,6 @@ namespace UnityEngine
             Camera.s_Current = null;
         }
 
-        // ---------------------------------------------------------------- host side
 
         internal static void Reset()
         {
@@ -1068,13 +757,13 @@ namespace UnityEngine
             TimeScale = 1f;
             FrameIndex = 0;
             KeysNow.Clear();
-            s_KeysPending.Clear();
+            KeysPending.Clear();
             MouseDownNow = false;
             MousePosition = Vector3.zero;
-            s_ClickPending = false;
+            ClickPending = false;
             QuitRequested = false;
             QualityLevel = 5;
-            DeviceId = NewDeviceId();
+            DeviceId = Guid.NewGuid().ToString("N");
             EventSystem.current = null;
             PlayerPrefs.Load();
         }
@@ -1102,11 +791,8 @@ namespace UnityEngine
 
         static void MakeAsset(GameObject go)
         {
-            if (go.m_Scene != null)
-            {
-                go.m_Scene.Objects.Remove(go);
-                go.m_Scene = null;
-            }
+            go.m_Scene?.Objects.Remove(go);
+            go.m_Scene = null;
             go.m_IsAsset = true;
             foreach (Component c in go.m_Components)
             {
@@ -1116,17 +802,6 @@ namespace UnityEngine
             {
                 MakeAsset(child.m_GameObject);
             }
-        }
-
-        internal static void KeyDown(KeyCode key)
-        {
-            s_KeysPending.Add(key);
-        }
-
-        internal static void Click(Vector3 screenPoint)
-        {
-            s_ClickPending = true;
-            s_ClickPoint = screenPoint;
         }
     }
 }

@@ -15,12 +15,7 @@ namespace UnityEngine
         internal bool m_HierActive = true;
         internal SceneData m_Scene;     // null: an asset, or not in any scene yet
         internal bool m_IsAsset;
-        internal long m_Order;
         string m_Tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -58,7 +53,7 @@ namespace UnityEngine
         public string tag
         {
             get { return m_Tag; }
-            set { m_Tag = value ?? "Untagged"; }
+            set { m_Tag = value; }
         }
 
         public bool activeSelf
@@ -73,12 +68,11 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (m_Destroyed || m_ActiveSelf == value)
+            if (m_ActiveSelf != value)
             {
-                return;
+                m_ActiveSelf = value;
+                Engine.RefreshTree(this);
             }
-            m_ActiveSelf = value;
-            Engine.RefreshTree(this);
         }
 
         public T AddComponent<T>() where T : Component
@@ -88,14 +82,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-            {
-                throw new ArgumentException("AddComponent asking for an invalid type: " + componentType);
-            }
-            if (m_Destroyed)
-            {
-                return null;
-            }
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
                 if (componentType == typeof(RectTransform))
@@ -108,11 +94,11 @@ namespace UnityEngine
             {
                 EnsureRectTransform();
             }
-            foreach (Type required in Engine.RequiredComponents(componentType))
+            foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (GetComponentOfType(required) == null)
+                if (GetComponentOfType(rc.m_Type) == null)
                 {
-                    AddComponent(required);
+                    AddComponent(rc.m_Type);
                 }
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -122,13 +108,11 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>First component of type T (subclasses match); null when there is none.</summary>
         public T GetComponent<T>()
         {
-            List<Component> list = m_Components;
-            for (int i = 0; i < list.Count; i++)
+            foreach (Component c in m_Components)
             {
-                if (list[i] is T found)
+                if (c is T found)
                 {
                     return found;
                 }
@@ -138,35 +122,12 @@ namespace UnityEngine
 
         internal Component GetComponentOfType(Type type)
         {
-            List<Component> list = m_Components;
-            for (int i = 0; i < list.Count; i++)
-            {
-                if (type.IsInstanceOfType(list[i]))
-                {
-                    return list[i];
-                }
-            }
-            return null;
+            return m_Components.Find(type.IsInstanceOfType);
         }
 
-        /// <summary>The first active scene object of that name, in creation order.</summary>
         public static GameObject Find(string name)
         {
-            SceneData scene = Engine.ActiveScene;
-            if (scene == null)
-            {
-                return null;
-            }
-            List<GameObject> objects = scene.Objects;
-            for (int i = 0; i < objects.Count; i++)
-            {
-                GameObject go = objects[i];
-                if (!go.m_Destroyed && go.m_HierActive && go.name == name)
-                {
-                    return go;
-                }
-            }
-            return null;
+            return Engine.ActiveScene?.Objects.Find(go => !go.m_Destroyed && go.m_HierActive && go.name == name);
         }
 
         // Swaps the plain Transform for a RectTransform with the same parent, children and pose.
@@ -242,7 +203,6 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        /// <summary>Calls the named method (with one parameter taking value, or none) on every MonoBehaviour of this object.</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             Engine.SendMessage(m_GameObject, methodName, value, true, options);
@@ -262,7 +222,6 @@ namespace UnityEngine
         {
         }
 
-        // Copies the settings Unity keeps on the component (Instantiate).
         internal virtual void CopySettingsFrom(Component source)
         {
         }

@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -17,18 +16,12 @@ namespace UnityEngine
     internal static class Cloner
     {
         const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        const int MaxDepth = 7;
 
         static readonly Assembly s_Engine = typeof(Object).Assembly;
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-        /// <summary>The copy of a GameObject tree (from the object or one of its components), or of another asset.</summary>
         internal static Object Instantiate(Object original, bool hasPose, Vector3 position, Quaternion rotation)
         {
-            if (!Object.Alive(original))
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
             GameObject srcRoot = original as GameObject ?? (original as Component)?.m_GameObject;
             if (srcRoot == null)
             {
@@ -49,17 +42,16 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo f in SerializedFields(src.GetType()))
                     {
-                        f.SetValue(dst, Copy(f.GetValue(src), f.FieldType, map, 0));
+                        f.SetValue(dst, Copy(f.GetValue(src), f.FieldType, map));
                     }
                 }
             }
             root.m_Transform.PlaceRoot(srcRoot.m_Transform, hasPose, position, rotation);
 
-            SceneData scene = Engine.Building || Engine.ActiveScene != null ? Engine.ActiveScene : null;
-            foreach (GameObject go in created)
+            SceneData scene = Engine.ActiveScene;
+            if (scene != null)
             {
-                go.m_Order = Engine.NextOrder();
-                if (scene != null)
+                foreach (GameObject go in created)
                 {
                     go.m_Scene = scene;
                     scene.Objects.Add(go);
@@ -114,7 +106,7 @@ namespace UnityEngine
                 object v = f.GetValue(mb);
                 if (v == null || !(v is string || v is Object || v.GetType().IsPrimitive || v.GetType().IsEnum))
                 {
-                    f.SetValue(mb, Copy(v, f.FieldType, null, 0));
+                    f.SetValue(mb, Copy(v, f.FieldType, null));
                 }
             }
         }
@@ -163,9 +155,7 @@ namespace UnityEngine
 #pragma warning disable SYSLIB0050 // the flag Unity's serializer reads: [Serializable]
             bool serializable = (t.Attributes & TypeAttributes.Serializable) != 0;
 #pragma warning restore SYSLIB0050
-            return serializable && !t.IsAbstract && !t.IsGenericTypeDefinition
-                && !t.IsPrimitive && !t.IsEnum && !typeof(Delegate).IsAssignableFrom(t)
-                && t.Assembly != s_Engine && !(t.Namespace != null && t.Namespace.StartsWith("System", StringComparison.Ordinal));
+            return serializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != s_Engine && !(t.Namespace != null && t.Namespace.StartsWith("System", StringComparison.Ordinal));
         }
 
         static bool IsList(Type t)
@@ -192,7 +182,7 @@ namespace UnityEngine
         }
 
         // A value copied by the serializer's rules; Objects inside the copied tree (map) point at their copies.
-        static object Copy(object v, Type t, Dictionary<Object, Object> map, int depth)
+        static object Copy(object v, Type t, Dictionary<Object, Object> map)
         {
             if (typeof(Object).IsAssignableFrom(t))
             {
@@ -226,7 +216,7 @@ namespace UnityEngine
                 Array dst = Array.CreateInstance(et, src.Length);
                 for (int i = 0; i < src.Length; i++)
                 {
-                    dst.SetValue(Copy(src.GetValue(i), et, map, depth + 1), i);
+                    dst.SetValue(Copy(src.GetValue(i), et, map), i);
                 }
                 return dst;
             }
@@ -238,31 +228,17 @@ namespace UnityEngine
                 {
                     foreach (object item in src)
                     {
-                        dst.Add(Copy(item, et, map, depth + 1));
+                        dst.Add(Copy(item, et, map));
                     }
                 }
                 return dst;
             }
-            if (depth > MaxDepth)
-            {
-                return t.IsValueType ? Activator.CreateInstance(t) : null;
-            }
             // A [Serializable] struct (v is already a fresh box) or class (a new instance), field by field.
-            object target;
-            if (t.IsValueType)
-            {
-                target = v ?? Activator.CreateInstance(t);
-            }
-            else
-            {
-                target = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                    ? Activator.CreateInstance(t, true)
-                    : RuntimeHelpers.GetUninitializedObject(t);
-            }
+            object target = t.IsValueType ? v ?? Activator.CreateInstance(t) : Activator.CreateInstance(t, true);
             object source = v == null || t.IsValueType ? target : v;
             foreach (FieldInfo f in SerializedFields(t))
             {
-                f.SetValue(target, Copy(f.GetValue(source), f.FieldType, map, depth + 1));
+                f.SetValue(target, Copy(f.GetValue(source), f.FieldType, map));
             }
             return target;
         }

@@ -2,8 +2,6 @@
 // Value types and math helpers: Vector2, Vector3, Quaternion, Color, Color32, Ray, Mathf, Random.
 // Unity's conventions: left-handed, Y-up; Euler angles in degrees applied Z, then X, then Y.
 
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Vector2
@@ -26,54 +24,6 @@ namespace UnityEngine
         {
             return new Vector3(v.x, v.y, 0f);
         }
-
-        public static Vector2 operator +(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
-        }
-
-        public static Vector2 operator -(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x - b.x, a.y - b.y);
-        }
-
-        public static Vector2 operator *(Vector2 a, float d)
-        {
-            return new Vector2(a.x * d, a.y * d);
-        }
-
-        // Approximate, as Unity: the squared length of the difference is below 1e-10.
-        public static bool operator ==(Vector2 a, Vector2 b)
-        {
-            float dx = a.x - b.x;
-            float dy = a.y - b.y;
-            return dx * dx + dy * dy < 1e-10f;
-        }
-
-        public static bool operator !=(Vector2 a, Vector2 b)
-        {
-            return !(a == b);
-        }
-
-        public override bool Equals(object other)
-        {
-            if (!(other is Vector2))
-            {
-                return false;
-            }
-            Vector2 v = (Vector2)other;
-            return x.Equals(v.x) && y.Equals(v.y);
-        }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
-        }
     }
 
     public struct Vector3
@@ -89,21 +39,11 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            z = 0f;
-        }
-
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
         public float magnitude
         {
@@ -147,30 +87,6 @@ namespace UnityEngine
                 a.x * b.y - a.y * b.x);
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        }
-
-        /// <summary>Linear interpolation with t clamped to [0, 1].</summary>
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 diff = target - current;
-            float sqrDist = diff.sqrMagnitude;
-            if (sqrDist == 0f || (maxDistanceDelta >= 0f && sqrDist <= maxDistanceDelta * maxDistanceDelta))
-            {
-                return target;
-            }
-            float dist = (float)System.Math.Sqrt(sqrDist);
-            return current + diff / dist * maxDistanceDelta;
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -181,24 +97,9 @@ namespace UnityEngine
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public static Vector3 operator -(Vector3 a)
-        {
-            return new Vector3(-a.x, -a.y, -a.z);
-        }
-
         public static Vector3 operator *(Vector3 a, float d)
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator *(float d, Vector3 a)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator /(Vector3 a, float d)
-        {
-            return new Vector3(a.x / d, a.y / d, a.z / d);
         }
 
         // Approximate, as Unity: the squared length of the difference is below 1e-10.
@@ -217,22 +118,12 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            if (!(other is Vector3))
-            {
-                return false;
-            }
-            Vector3 v = (Vector3)other;
-            return x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
+            return other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
         }
 
         public override int GetHashCode()
         {
             return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
         }
     }
 
@@ -281,10 +172,6 @@ namespace UnityEngine
             get
             {
                 double n = System.Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
-                if (n < 1e-12)
-                {
-                    return Vector3.zero;
-                }
                 double qx = x / n, qy = y / n, qz = z / n, qw = w / n;
                 // Rotation matrix entries used by the Z-X-Y decomposition (R = Ry * Rx * Rz).
                 double m00 = 1.0 - 2.0 * (qy * qy + qz * qz);
@@ -313,10 +200,6 @@ namespace UnityEngine
                 }
                 return new Vector3(WrapDegrees(ax), WrapDegrees(ay), WrapDegrees(az));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         // Radians to degrees in [0, 360); values within 1e-4 of a whole degree snap to it,
@@ -343,62 +226,18 @@ namespace UnityEngine
             return f;
         }
 
-        public Quaternion normalized
-        {
-            get
-            {
-                float mag = (float)System.Math.Sqrt(Dot(this, this));
-                if (mag < Mathf.Epsilon)
-                {
-                    return identity;
-                }
-                return new Quaternion(x / mag, y / mag, z / mag, w / mag);
-            }
-        }
-
         public static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         }
 
-        /// <summary>The angle in degrees between two rotations.</summary>
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-            return dot > 1f - 1e-6f ? 0f : Mathf.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
-
         public static Quaternion Inverse(Quaternion q)
         {
             float n = Dot(q, q);
-            if (n < Mathf.Epsilon)
-            {
-                return q;
-            }
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 a = axis.normalized;
-            if (a.sqrMagnitude == 0f)
-            {
-                return identity;
-            }
-            double half = angle * System.Math.PI / 360.0;
-            float s = (float)System.Math.Sin(half);
-            return new Quaternion(a.x * s, a.y * s, a.z * s, (float)System.Math.Cos(half));
-        }
-
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
-        /// <summary>
-        /// The rotation whose forward (+Z) is `forward` and whose up (+Y) is as near `upwards` as it can be.
-        /// A zero forward gives identity; an up parallel to forward turns the shortest way from +Z instead.
-        /// </summary>
+        // A zero forward gives identity; an up parallel to forward turns the shortest way from +Z instead.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;
@@ -459,7 +298,6 @@ namespace UnityEngine
             return new Quaternion((float)(qx / n), (float)(qy / n), (float)(qz / n), (float)(qw / n));
         }
 
-        /// <summary>Spherical interpolation, t clamped to [0, 1], taking the short way.</summary>
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -491,14 +329,9 @@ namespace UnityEngine
             double rz = wa * a.z + wb * bz;
             double rw = wa * a.w + wb * bw;
             double n = System.Math.Sqrt(rx * rx + ry * ry + rz * rz + rw * rw);
-            if (n < 1e-12)
-            {
-                return identity;
-            }
             return new Quaternion((float)(rx / n), (float)(ry / n), (float)(rz / n), (float)(rw / n));
         }
 
-        /// <summary>The shortest rotation turning direction `from` onto direction `to`.</summary>
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
             Vector3 a = fromDirection.normalized;
@@ -524,7 +357,9 @@ namespace UnityEngine
                 return new Quaternion(axis.x, axis.y, axis.z, 0f);
             }
             Vector3 c = Vector3.Cross(a, b);
-            return new Quaternion(c.x, c.y, c.z, 1f + d).normalized;
+            Quaternion q = new Quaternion(c.x, c.y, c.z, 1f + d);
+            float mag = (float)System.Math.Sqrt(Dot(q, q));
+            return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
         }
 
         public static Quaternion operator *(Quaternion l, Quaternion r)
@@ -547,32 +382,6 @@ namespace UnityEngine
                 (xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
                 (xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
         }
-
-        // As Unity: the same rotation when the dot product is above 1 - 1e-6.
-        public static bool operator ==(Quaternion a, Quaternion b)
-        {
-            return Dot(a, b) > 1f - 1e-6f;
-        }
-
-        public static bool operator !=(Quaternion a, Quaternion b)
-        {
-            return !(a == b);
-        }
-
-        public override bool Equals(object other)
-        {
-            if (!(other is Quaternion))
-            {
-                return false;
-            }
-            Quaternion q = (Quaternion)other;
-            return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-        }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        }
     }
 
     public struct Color
@@ -590,26 +399,7 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            a = 1f;
-        }
-
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct Color32
@@ -631,84 +421,25 @@ namespace UnityEngine
         {
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         }
-
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
-        static byte ToByte(float f)
-        {
-            return (byte)Mathf.Round(Mathf.Clamp01(f) * 255f);
-        }
     }
 
     public struct Ray
     {
-        Vector3 m_Origin;
-        Vector3 m_Direction;
-
-        /// <summary>A ray from origin along direction (stored normalized).</summary>
         public Ray(Vector3 origin, Vector3 direction)
         {
-            m_Origin = origin;
-            m_Direction = direction.normalized;
+            this.origin = origin;
+            this.direction = direction.normalized;
         }
 
-        public Vector3 origin
-        {
-            get { return m_Origin; }
-            set { m_Origin = value; }
-        }
-
-        public Vector3 direction
-        {
-            get { return m_Direction; }
-            set { m_Direction = value.normalized; }
-        }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return m_Origin + m_Direction * distance;
-        }
+        public Vector3 origin { get; }
+        public Vector3 direction { get; }
     }
 
     public static class Mathf
     {
-        public const float PI = 3.14159274f;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
-        public const float Deg2Rad = PI * 2f / 360f;
-        public const float Rad2Deg = 1f / Deg2Rad;
-        public static readonly float Epsilon = float.Epsilon;
 
-        public static float Sin(float f) { return (float)System.Math.Sin(f); }
-        public static float Cos(float f) { return (float)System.Math.Cos(f); }
-        public static float Tan(float f) { return (float)System.Math.Tan(f); }
-        public static float Asin(float f) { return (float)System.Math.Asin(f); }
-        public static float Acos(float f) { return (float)System.Math.Acos(f); }
-        public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
-        public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
         public static float Abs(float f) { return System.Math.Abs(f); }
-        public static int Abs(int value) { return System.Math.Abs(value); }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static int Min(int a, int b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
-        public static int Max(int a, int b) { return a > b ? a : b; }
-
-        public static float Clamp(float value, float min, float max)
-        {
-            if (value < min) return min;
-            if (value > max) return max;
-            return value;
-        }
-
-        public static int Clamp(int value, int min, int max)
-        {
-            if (value < min) return min;
-            if (value > max) return max;
-            return value;
-        }
 
         public static float Clamp01(float value)
         {
@@ -717,58 +448,15 @@ namespace UnityEngine
             return value;
         }
 
-        /// <summary>Linear interpolation with t clamped to [0, 1].</summary>
-        public static float Lerp(float a, float b, float t)
-        {
-            return a + (b - a) * Clamp01(t);
-        }
-
         // Math.Round rounds .5 to the even neighbour, as the engine does.
-        public static float Round(float f) { return (float)System.Math.Round(f); }
         public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
         public static int CeilToInt(float f) { return (int)System.Math.Ceiling(f); }
-        public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-        }
-
-        /// <summary>Loops t so that it is never larger than length and never smaller than 0.</summary>
-        public static float Repeat(float t, float length)
-        {
-            return Clamp(t - (float)System.Math.Floor(t / length) * length, 0f, length);
-        }
-
-        /// <summary>The shortest difference between two angles in degrees, in (-180, 180].</summary>
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360f);
-            if (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            return delta;
-        }
-
-        /// <summary>1 when f is positive or zero, -1 when negative.</summary>
-        public static float Sign(float f)
-        {
-            return f >= 0f ? 1f : -1f;
-        }
     }
 
     public static class Random
     {
         static readonly System.Random s_Random = new System.Random();
 
-        /// <summary>A float in [0, 1], both ends included.</summary>
-        public static float value
-        {
-            get { return (float)(s_Random.Next(0, 16777217) / 16777216.0); }
-        }
-
-        /// <summary>An int in [min, max), max excluded; min when max &lt;= min.</summary>
         public static int Range(int min, int max)
         {
             if (max <= min)
@@ -778,10 +466,9 @@ namespace UnityEngine
             return s_Random.Next(min, max);
         }
 
-        /// <summary>A float in [min, max], both ends included.</summary>
         public static float Range(float min, float max)
         {
-            return min + (max - min) * value;
+            return min + (max - min) * (float)(s_Random.Next(0, 16777217) / 16777216.0);
         }
     }
 }

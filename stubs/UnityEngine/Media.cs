@@ -2,7 +2,6 @@
 // Camera, audio, renderers, particles, light, and the assets they use (clip, material, texture, mesh).
 
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -16,22 +15,9 @@ namespace UnityEngine
 
         internal static Camera s_Current;
 
-        /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main
         {
-            get
-            {
-                List<Camera> cams = Engine.Cameras;
-                for (int i = 0; i < cams.Count; i++)
-                {
-                    Camera c = cams[i];
-                    if (c.m_Active && !c.m_Destroyed && c.m_GameObject.tag == "MainCamera")
-                    {
-                        return c;
-                    }
-                }
-                return null;
-            }
+            get { return Engine.Cameras.Find(c => c.m_Active && !c.m_Destroyed && c.m_GameObject.tag == "MainCamera"); }
         }
 
         /// <summary>The camera rendering right now (set while OnWillRenderObject runs), else null.</summary>
@@ -50,7 +36,6 @@ namespace UnityEngine
             return new Ray(t.position + dir * NearClip, dir);
         }
 
-        /// <summary>Screen pixels; z is the distance along the camera's forward.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Transform t = transform;
@@ -105,7 +90,7 @@ namespace UnityEngine
             {
                 return true;
             }
-            if (withChildren && m_GameObject != null)
+            if (withChildren)
             {
                 foreach (Transform child in m_GameObject.m_Transform.m_Children)
                 {
@@ -144,11 +129,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!m_Playing || !m_Active || m_Destroyed || clip == null)
-                {
-                    return false;
-                }
-                return loop || Engine.TimeNow - m_StartTime < clip.length - 1e-9;
+                return m_Playing && m_Active && !m_Destroyed && clip != null && (loop || Engine.TimeNow - m_StartTime < clip.length - 1e-9);
             }
         }
 
@@ -192,22 +173,17 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        float m_Length;
-
         AudioClip()
         {
         }
 
-        public float length
-        {
-            get { return m_Length; }
-        }
+        public float length { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             AudioClip clip = new AudioClip();
             clip.name = name;
-            clip.m_Length = frequency > 0 ? lengthSamples / (float)frequency : 0f;
+            clip.length = lengthSamples / (float)frequency;
             return clip;
         }
     }

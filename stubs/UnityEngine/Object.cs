@@ -23,10 +23,9 @@ namespace UnityEngine
 
         internal virtual void SetName(string value)
         {
-            m_Name = value ?? "";
+            m_Name = value;
         }
 
-        /// <summary>False once destroyed (a Component also when it has no live GameObject).</summary>
         internal virtual bool Live
         {
             get { return !m_Destroyed; }
@@ -37,6 +36,7 @@ namespace UnityEngine
             return !ReferenceEquals(o, null) && o.Live;
         }
 
+        // A destroyed object equals null, as in the engine.
         public static bool operator ==(Object x, Object y)
         {
             bool xNull = !Alive(x);
@@ -60,11 +60,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            if (other != null && !(other is Object))
-            {
-                return false;
-            }
-            return this == (Object)other;
+            return (other == null || other is Object) && this == (Object)other;
         }
 
         public override int GetHashCode()
@@ -87,32 +83,21 @@ namespace UnityEngine
             return (T)Cloner.Instantiate(original, false, Vector3.zero, Quaternion.identity);
         }
 
-        /// <summary>Removes the object at the end of the frame.</summary>
         public static void Destroy(Object obj)
         {
             Engine.Destroy(obj, 0f);
         }
 
-        /// <summary>Removes the object t seconds of game time from now.</summary>
         public static void Destroy(Object obj, float t)
         {
             Engine.Destroy(obj, t);
         }
 
-        /// <summary>Copy of an asset that is not a GameObject (Mesh, Material, ...).</summary>
         internal virtual Object CloneAsset()
         {
             Object copy = (Object)MemberwiseClone();
-            copy.m_Destroyed = false;
             copy.m_Name = m_Name + "(Clone)";
             return copy;
-        }
-    }
-
-    public class UnityException : Exception
-    {
-        public UnityException(string message) : base(message)
-        {
         }
     }
 
@@ -122,25 +107,25 @@ namespace UnityEngine
         DontRequireReceiver = 1
     }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
     }
 
     /// <summary>Adding the script adds this component first when the GameObject lacks it.</summary>
-    [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal Type m_Type0;
+        internal readonly Type m_Type;
 
         public RequireComponent(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
+            m_Type = requiredComponent;
         }
     }
 }

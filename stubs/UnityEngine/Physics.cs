@@ -3,40 +3,26 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         static int s_NextId;
         internal readonly int m_Id = ++s_NextId;
-        bool m_IsTrigger;
 
-        // World shape cache: a sphere (center, radius) or a box (bounds); valid while the transform's world pose is.
+        // World shape: a sphere (center, radius) or a box (bounds), computed from the transform when asked.
         internal bool m_IsSphere;
         internal float m_Cx, m_Cy, m_Cz, m_Radius;
         internal float m_MinX, m_MinY, m_MinZ, m_MaxX, m_MaxY, m_MaxZ;
-        internal bool m_ShapeDirty = true;
-        Transform m_ShapeTransform;
-        int m_ShapeVersion;
 
-        public bool isTrigger
-        {
-            get { return m_IsTrigger; }
-            set { m_IsTrigger = value; }
-        }
-
-        internal bool m_Enabled = true;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
+        public bool isTrigger { get; set; }
+        public bool enabled { get; set; } = true;
 
         internal bool Usable
         {
-            get { return m_Active && m_Enabled && !m_Destroyed; }
+            get { return m_Active && enabled && !m_Destroyed; }
         }
 
         internal override void CopySettingsFrom(Component source)
@@ -48,46 +34,30 @@ namespace UnityEngine
 
         internal void UpdateShape()
         {
-            Transform t = m_GameObject.m_Transform;
-            if (!m_ShapeDirty && !t.m_WorldDirty && ReferenceEquals(t, m_ShapeTransform) && t.m_WorldVersion == m_ShapeVersion)
-            {
-                return;
-            }
-            Vector3 p = t.position;
-            m_ShapeTransform = t;
-            m_ShapeVersion = t.m_WorldVersion;
-            m_ShapeDirty = false;
-            ComputeShape(p);
+            ComputeShape(m_GameObject.m_Transform.position);
         }
 
         // Rotation and scale are ignored: a sphere, or a box aligned with the world axes.
-        internal virtual void ComputeShape(Vector3 position)
-        {
-            SetSphere(position, Vector3.zero, 0f);
-        }
+        internal abstract void ComputeShape(Vector3 position);
 
         internal void SetSphere(Vector3 p, Vector3 center, float radius)
         {
             m_IsSphere = true;
-            m_Cx = p.x + center.x;
-            m_Cy = p.y + center.y;
-            m_Cz = p.z + center.z;
             m_Radius = radius;
-            m_MinX = m_Cx - radius;
-            m_MinY = m_Cy - radius;
-            m_MinZ = m_Cz - radius;
-            m_MaxX = m_Cx + radius;
-            m_MaxY = m_Cy + radius;
-            m_MaxZ = m_Cz + radius;
+            SetBounds(p, center, radius, radius, radius);
         }
 
         internal void SetBox(Vector3 p, Vector3 center, Vector3 size)
         {
             m_IsSphere = false;
+            SetBounds(p, center, Math.Abs(size.x) * 0.5f, Math.Abs(size.y) * 0.5f, Math.Abs(size.z) * 0.5f);
+        }
+
+        void SetBounds(Vector3 p, Vector3 center, float hx, float hy, float hz)
+        {
             m_Cx = p.x + center.x;
             m_Cy = p.y + center.y;
             m_Cz = p.z + center.z;
-            float hx = Math.Abs(size.x) * 0.5f, hy = Math.Abs(size.y) * 0.5f, hz = Math.Abs(size.z) * 0.5f;
             m_MinX = m_Cx - hx;
             m_MinY = m_Cy - hy;
             m_MinZ = m_Cz - hz;
@@ -99,20 +69,8 @@ namespace UnityEngine
 
     public sealed class SphereCollider : Collider
     {
-        float m_RadiusSetting = 0.5f;
-        Vector3 m_Center;
-
-        public float radius
-        {
-            get { return m_RadiusSetting; }
-            set { m_RadiusSetting = value; m_ShapeDirty = true; }
-        }
-
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; m_ShapeDirty = true; }
-        }
+        public float radius { get; set; } = 0.5f;
+        public Vector3 center { get; set; }
 
         internal override void CopySettingsFrom(Component source)
         {
@@ -124,26 +82,14 @@ namespace UnityEngine
 
         internal override void ComputeShape(Vector3 position)
         {
-            SetSphere(position, m_Center, Math.Abs(m_RadiusSetting));
+            SetSphere(position, center, Math.Abs(radius));
         }
     }
 
     public sealed class BoxCollider : Collider
     {
-        Vector3 m_Size = Vector3.one;
-        Vector3 m_Center;
-
-        public Vector3 size
-        {
-            get { return m_Size; }
-            set { m_Size = value; m_ShapeDirty = true; }
-        }
-
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; m_ShapeDirty = true; }
-        }
+        public Vector3 size { get; set; } = Vector3.one;
+        public Vector3 center { get; set; }
 
         internal override void CopySettingsFrom(Component source)
         {
@@ -155,7 +101,7 @@ namespace UnityEngine
 
         internal override void ComputeShape(Vector3 position)
         {
-            SetBox(position, m_Center, m_Size);
+            SetBox(position, center, size);
         }
     }
 
@@ -182,29 +128,9 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        internal Collider m_Collider;
-        internal Vector3 m_Point;
-        internal float m_Distance;
-
-        public Collider collider
-        {
-            get { return m_Collider; }
-        }
-
-        public Vector3 point
-        {
-            get { return m_Point; }
-        }
-
-        public float distance
-        {
-            get { return m_Distance; }
-        }
-
-        public Transform transform
-        {
-            get { return m_Collider != null ? m_Collider.transform : null; }
-        }
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -222,29 +148,15 @@ namespace UnityEngine
             }
             float ox = origin.x, oy = origin.y, oz = origin.z;
             float dx = direction.x / len, dy = direction.y / len, dz = direction.z / len;
-            // Bounds of the ray's reach, to skip colliders out of it cheaply.
-            bool bounded = !float.IsInfinity(maxDistance) && maxDistance < 1e6f;
-            float ex = ox + dx * maxDistance, ey = oy + dy * maxDistance, ez = oz + dz * maxDistance;
-            float loX = Math.Min(ox, ex), hiX = Math.Max(ox, ex);
-            float loY = Math.Min(oy, ey), hiY = Math.Max(oy, ey);
-            float loZ = Math.Min(oz, ez), hiZ = Math.Max(oz, ez);
-
             Collider best = null;
             float bestT = maxDistance;
-            List<Collider> all = Engine.Colliders;
-            int count = all.Count;
-            for (int i = 0; i < count; i++)
+            foreach (Collider c in Engine.Colliders)
             {
-                Collider c = all[i];
-                if (!c.m_Active || !c.m_Enabled || c.m_Destroyed)
+                if (!c.Usable)
                 {
                     continue;
                 }
                 c.UpdateShape();
-                if (bounded && (c.m_MaxX < loX || c.m_MinX > hiX || c.m_MaxY < loY || c.m_MinY > hiY || c.m_MaxZ < loZ || c.m_MinZ > hiZ))
-                {
-                    continue;
-                }
                 float t;
                 if (c.m_IsSphere)
                 {
@@ -295,9 +207,9 @@ namespace UnityEngine
             {
                 return false;
             }
-            hitInfo.m_Collider = best;
-            hitInfo.m_Distance = bestT;
-            hitInfo.m_Point = new Vector3(ox + dx * bestT, oy + dy * bestT, oz + dz * bestT);
+            hitInfo.collider = best;
+            hitInfo.distance = bestT;
+            hitInfo.point = new Vector3(ox + dx * bestT, oy + dy * bestT, oz + dz * bestT);
             return true;
         }
 
@@ -306,36 +218,17 @@ namespace UnityEngine
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
         }
 
-        /// <summary>Every usable collider touching the sphere (triggers too), in creation order.</summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
-            List<Collider> found = null;
-            List<Collider> all = Engine.Colliders;
-            int count = all.Count;
-            float px = position.x, py = position.y, pz = position.z;
-            for (int i = 0; i < count; i++)
+            return Engine.Colliders.FindAll(c =>
             {
-                Collider c = all[i];
-                if (!c.m_Active || !c.m_Enabled || c.m_Destroyed)
+                if (!c.Usable)
                 {
-                    continue;
+                    return false;
                 }
                 c.UpdateShape();
-                if (c.m_MaxX < px - radius || c.m_MinX > px + radius || c.m_MaxY < py - radius || c.m_MinY > py + radius
-                    || c.m_MaxZ < pz - radius || c.m_MinZ > pz + radius)
-                {
-                    continue;
-                }
-                if (SphereTouches(px, py, pz, radius, c))
-                {
-                    if (found == null)
-                    {
-                        found = new List<Collider>();
-                    }
-                    found.Add(c);
-                }
-            }
-            return found == null ? new Collider[0] : found.ToArray();
+                return SphereTouches(position.x, position.y, position.z, radius, c);
+            }).ToArray();
         }
 
         static bool Slab(float o, float d, float min, float max, ref float tMin, ref float tMax)
@@ -363,7 +256,6 @@ namespace UnityEngine
             return tMin <= tMax;
         }
 
-        // A sphere against a collider's cached shape.
         internal static bool SphereTouches(float x, float y, float z, float r, Collider c)
         {
             if (c.m_IsSphere)
@@ -400,33 +292,20 @@ namespace UnityEngine
     /// <summary>The per-frame physics step: rigidbodies move, then trigger pairs are compared with last frame's.</summary>
     internal static class PhysicsStep
     {
-        struct Pair
-        {
-            public Collider A;
-            public Collider B;
-        }
-
-        static readonly List<Collider> s_Usable = new List<Collider>();
-        static readonly List<Collider> s_Triggers = new List<Collider>();
-        static Dictionary<long, Pair> s_Previous = new Dictionary<long, Pair>();
-        static Dictionary<long, Pair> s_Current = new Dictionary<long, Pair>();
-        static readonly List<long> s_Entered = new List<long>();
-        static readonly List<Pair> s_Exited = new List<Pair>();
+        // The pairs touching last frame, by their ids (lower first), in the order they began.
+        static Dictionary<long, (Collider A, Collider B)> s_Previous = new Dictionary<long, (Collider A, Collider B)>();
 
         internal static void Clear()
         {
             s_Previous.Clear();
-            s_Current.Clear();
         }
 
         internal static void Run(float dt)
         {
-            List<Rigidbody> bodies = Engine.Rigidbodies;
             if (dt != 0f)
             {
-                for (int i = 0; i < bodies.Count; i++)
+                foreach (Rigidbody rb in Engine.Rigidbodies)
                 {
-                    Rigidbody rb = bodies[i];
                     if (!rb.m_Active || rb.m_Destroyed)
                     {
                         continue;
@@ -444,71 +323,34 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            List<Collider> all = Engine.Colliders;
-            s_Usable.Clear();
-            s_Triggers.Clear();
-            for (int i = 0; i < all.Count; i++)
+            List<Collider> usable = Engine.Colliders.FindAll(c => c.Usable);
+            usable.ForEach(c => c.UpdateShape());
+            Dictionary<long, (Collider A, Collider B)> current = new Dictionary<long, (Collider A, Collider B)>();
+            List<long> entered = new List<long>();
+            foreach (Collider a0 in usable.FindAll(c => c.isTrigger))
             {
-                Collider c = all[i];
-                if (!c.Usable)
+                foreach (Collider b0 in usable)
                 {
-                    continue;
-                }
-                c.UpdateShape();
-                if (c.isTrigger)
-                {
-                    s_Triggers.Add(c);
-                }
-                s_Usable.Add(c);
-            }
-
-            s_Current.Clear();
-            s_Entered.Clear();
-            for (int i = 0; i < s_Triggers.Count; i++)
-            {
-                Collider a0 = s_Triggers[i];
-                for (int j = 0; j < s_Usable.Count; j++)
-                {
-                    Collider b0 = s_Usable[j];
                     // A pair of two triggers is looked at once, from the one with the lower id.
-                    if (ReferenceEquals(a0, b0) || (b0.isTrigger && b0.m_Id < a0.m_Id) || !Physics.Overlap(a0, b0))
-                    {
-                        continue;
-                    }
-                    if (ReferenceEquals(BodyOf(a0), BodyOf(b0)))
+                    if (ReferenceEquals(a0, b0) || (b0.isTrigger && b0.m_Id < a0.m_Id) || !Physics.Overlap(a0, b0)
+                        || ReferenceEquals(BodyOf(a0), BodyOf(b0)))
                     {
                         continue;
                     }
                     Collider a = a0.m_Id < b0.m_Id ? a0 : b0;
                     Collider b = a0.m_Id < b0.m_Id ? b0 : a0;
                     long key = ((long)a.m_Id << 32) | (uint)b.m_Id;
-                    if (s_Current.ContainsKey(key))
+                    if (current.TryAdd(key, (a, b)) && !s_Previous.ContainsKey(key))
                     {
-                        continue;
-                    }
-                    s_Current.Add(key, new Pair { A = a, B = b });
-                    if (!s_Previous.ContainsKey(key))
-                    {
-                        s_Entered.Add(key);
+                        entered.Add(key);
                     }
                 }
             }
-
-            s_Exited.Clear();
-            foreach (KeyValuePair<long, Pair> kv in s_Previous)
-            {
-                if (!s_Current.ContainsKey(kv.Key))
-                {
-                    s_Exited.Add(kv.Value);
-                }
-            }
-            Dictionary<long, Pair> swap = s_Previous;
-            s_Previous = s_Current;
-            s_Current = swap;
-            s_Current.Clear();
+            List<(Collider A, Collider B)> exited = s_Previous.Where(kv => !current.ContainsKey(kv.Key)).Select(kv => kv.Value).ToList();
+            s_Previous = current;
 
             // A pair whose collider was destroyed or deactivated is dropped without an exit.
-            foreach (Pair p in s_Exited)
+            foreach ((Collider A, Collider B) p in exited)
             {
                 if (p.A.Usable && p.B.Usable)
                 {
@@ -519,12 +361,12 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (long key in s_Entered)
+            foreach (long key in entered)
             {
-                Pair p = s_Previous[key];
+                (Collider A, Collider B) p = current[key];
                 if (!(p.A.Usable && p.B.Usable))
                 {
-                    s_Previous.Remove(key);
+                    current.Remove(key);
                     continue;
                 }
                 Send(p.A, p.B, true);
@@ -537,21 +379,7 @@ namespace UnityEngine
 
         static void Send(Collider receiver, Collider other, bool enter)
         {
-            GameObject go = receiver.m_GameObject;
-            List<Component> comps = go.m_Components;
-            int count = comps.Count;
-            for (int i = 0; i < count && i < comps.Count; i++)
-            {
-                if (comps[i] is MonoBehaviour mb && mb.m_Awoken && mb.Live && go.m_HierActive)
-                {
-                    ScriptInfo info = ScriptInfo.Get(mb.GetType());
-                    System.Reflection.MethodInfo m = enter ? info.OnTriggerEnter : info.OnTriggerExit;
-                    if (m != null)
-                    {
-                        Engine.Call(mb, m, new object[] { other });
-                    }
-                }
-            }
+            Engine.SendToScripts(receiver.m_GameObject, info => enter ? info.OnTriggerEnter : info.OnTriggerExit, new object[] { other });
         }
 
         // Colliders under the same Rigidbody (or on one object without one) never trigger each other.

@@ -23,11 +23,10 @@ namespace UnityEngine
             get { return Engine.DeltaTime; }
         }
 
-        /// <summary>Kept across scene loads.</summary>
         public static float timeScale
         {
             get { return Engine.TimeScale; }
-            set { Engine.TimeScale = value < 0f ? 0f : value; }
+            set { Engine.TimeScale = value; }
         }
     }
 
@@ -53,42 +52,17 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52,
-        Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
-        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
-        N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276
+        Escape = 27
     }
 
-    /// <summary>
-    /// Settings kept in memory. When the environment variable PLAYER_PREFS names a file, it is read at Host.Reset
-    /// (one key=value a line) and rewritten on each Set.
-    /// </summary>
+    /// <summary>Kept in memory; a file named by PLAYER_PREFS is read at Host.Reset and rewritten on each Set.</summary>
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, string> s_Values = new Dictionary<string, string>();
 
-        static PlayerPrefs()
-        {
-            Load();
-        }
-
         public static int GetInt(string key)
         {
-            int value;
-            if (s_Values.TryGetValue(key, out string text) && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
-            {
-                return value;
-            }
-            return 0;
+            return s_Values.TryGetValue(key, out string text) && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) ? value : 0;
         }
 
         public static void SetInt(string key, int value)
@@ -151,7 +125,7 @@ namespace UnityEngine
     {
         public static void Log(object message)
         {
-            Console.WriteLine("log: " + (message == null ? "Null" : message.ToString()));
+            Console.WriteLine("log: " + message);
         }
     }
 
@@ -161,13 +135,13 @@ namespace UnityEngine
         [Obsolete("Use SceneManager.LoadScene")]
         public static void LoadLevel(string name)
         {
-            Engine.RequestLoad(Engine.SceneIndex(name), name);
+            Engine.RequestLoad(Engine.SceneIndex(name));
         }
 
         [Obsolete("Use SceneManager.GetActiveScene")]
         public static string loadedLevelName
         {
-            get { return Engine.ActiveScene != null ? Engine.ActiveScene.Name : ""; }
+            get { return Engine.ActiveScene.Name; }
         }
 
         public static void OpenURL(string url)
@@ -190,12 +164,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Six levels, 0 to 5.</summary>
     public static class QualitySettings
     {
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
-            Engine.QualityLevel = Math.Max(0, Math.Min(5, index));
+            Engine.QualityLevel = index;
         }
 
         public static int GetQualityLevel()
@@ -206,26 +179,13 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>The asset registered under path (Host.AddResource), as the given type; null when missing.</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
-            if (path == null || !Engine.Resources.TryGetValue(path, out Object asset))
+            if (!Engine.Resources.TryGetValue(path, out Object asset))
             {
                 return null;
             }
-            if (asset is GameObject go)
-            {
-                if (systemTypeInstance == null || systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object))
-                {
-                    return go;
-                }
-                return go.GetComponentOfType(systemTypeInstance);
-            }
-            if (systemTypeInstance == null || systemTypeInstance.IsInstanceOfType(asset))
-            {
-                return asset;
-            }
-            return null;
+            return asset is GameObject go && systemTypeInstance != typeof(GameObject) ? go.GetComponentOfType(systemTypeInstance) : asset;
         }
     }
 
@@ -235,7 +195,7 @@ namespace UnityEngine
 
         public void AddField(string fieldName, string value)
         {
-            m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
+            m_Fields.Add(new KeyValuePair<string, string>(fieldName, value));
         }
 
         public void AddField(string fieldName, int i)
@@ -244,10 +204,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>
-    /// An HTTP POST of the form's fields, made at once in the constructor (10 s timeout); a coroutine that
-    /// yields it resumes on the next frame.
-    /// </summary>
+    /// <summary>An HTTP POST of the form's fields, made at once; a coroutine that yields it resumes next frame.</summary>
     public sealed class WWW
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -257,14 +214,13 @@ namespace UnityEngine
             text = "";
             try
             {
-                using (FormUrlEncodedContent content = new FormUrlEncodedContent(form != null ? form.m_Fields : new List<KeyValuePair<string, string>>()))
+                using (FormUrlEncodedContent content = new FormUrlEncodedContent(form.m_Fields))
                 using (HttpResponseMessage response = s_Client.PostAsync(url, content).GetAwaiter().GetResult())
                 {
                     string body = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                     if (response.IsSuccessStatusCode)
                     {
                         text = body;
-                        error = null;
                     }
                     else
                     {
@@ -272,24 +228,14 @@ namespace UnityEngine
                     }
                 }
             }
-            catch (HttpRequestException)
-            {
-                error = "Cannot connect to destination host";
-            }
-            catch (System.Threading.Tasks.TaskCanceledException)
-            {
-                error = "Request timeout";
-            }
             catch (Exception e)
             {
                 error = e.Message;
             }
-            isDone = true;
         }
 
         public string text { get; private set; }
         public string error { get; private set; }
-        public bool isDone { get; private set; }
     }
 }
 
@@ -306,29 +252,17 @@ namespace UnityEngine.SceneManagement
 
         public string name
         {
-            get { return m_Data != null ? m_Data.Name : null; }
+            get { return m_Data.Name; }
         }
 
         public int buildIndex
         {
-            get { return m_Data != null ? m_Data.BuildIndex : -1; }
+            get { return m_Data.BuildIndex; }
         }
 
-        /// <summary>The scene's root objects, active or not, in creation order.</summary>
         public GameObject[] GetRootGameObjects()
         {
-            List<GameObject> roots = new List<GameObject>();
-            if (m_Data != null && m_Data.Loaded)
-            {
-                foreach (GameObject go in m_Data.Objects)
-                {
-                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
-                    {
-                        roots.Add(go);
-                    }
-                }
-            }
-            return roots.ToArray();
+            return m_Data.Objects.FindAll(go => !go.m_Destroyed && go.m_Transform.m_Parent == null).ToArray();
         }
     }
 
@@ -337,7 +271,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Replaces the scene at the end of the frame.</summary>
         public static void LoadScene(int sceneBuildIndex)
         {
-            Engine.RequestLoad(sceneBuildIndex, "#" + sceneBuildIndex);
+            Engine.RequestLoad(sceneBuildIndex);
         }
 
         public static Scene GetActiveScene()

@@ -16,9 +16,7 @@ namespace UnityEngine
         Vector3 m_LocalScale = Vector3.one;
 
         // World pose, recomputed when dirty. A dirty transform always has dirty descendants.
-        // m_WorldVersion changes at each recomputation (colliders cache their world shape by it).
         internal bool m_WorldDirty = true;
-        internal int m_WorldVersion;
         Vector3 m_WorldPosition;
         Quaternion m_WorldRotation;
         Vector3 m_WorldScale;
@@ -44,16 +42,9 @@ namespace UnityEngine
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (ReferenceEquals(parent, m_Parent) || ReferenceEquals(parent, this))
+            if (ReferenceEquals(parent, m_Parent))
             {
                 return;
-            }
-            for (Transform p = parent; p != null; p = p.m_Parent)
-            {
-                if (ReferenceEquals(p, this))
-                {
-                    return;
-                }
             }
             EnsureWorld();
             Vector3 worldPosition = m_WorldPosition;
@@ -100,41 +91,16 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            if (index < 0 || index >= m_Children.Count)
-            {
-                throw new UnityException("Transform child out of bounds");
-            }
             return m_Children[index];
         }
 
         /// <summary>A child by name, or by a path of names ("a/b"); inactive children count; null if none.</summary>
         public Transform Find(string n)
         {
-            if (n == null)
-            {
-                return null;
-            }
             Transform current = this;
             foreach (string part in n.Split('/'))
             {
-                if (part.Length == 0)
-                {
-                    continue;
-                }
-                Transform next = null;
-                foreach (Transform child in current.m_Children)
-                {
-                    if (child.m_GameObject.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
+                current = current?.m_Children.Find(c => c.m_GameObject.name == part);
             }
             return current;
         }
@@ -256,28 +222,11 @@ namespace UnityEngine
             get { return rotation * Vector3.up; }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
         public Vector3 TransformDirection(Vector3 direction)
         {
             return rotation * direction;
         }
 
-        public Vector3 TransformPoint(Vector3 position)
-        {
-            EnsureWorld();
-            Vector3 v = Mul(m_WorldScale, position);
-            if (!m_WorldRotationIsIdentity)
-            {
-                v = m_WorldRotation * v;
-            }
-            return m_WorldPosition + v;
-        }
-
-        /// <summary>Turns the forward axis toward worldPosition, up toward world up.</summary>
         public void LookAt(Vector3 worldPosition)
         {
             Vector3 dir = worldPosition - position;
@@ -347,7 +296,6 @@ namespace UnityEngine
             Quaternion r = m_WorldRotation;
             m_WorldRotationIsIdentity = r.x == 0f && r.y == 0f && r.z == 0f && r.w == 1f;
             m_WorldDirty = false;
-            m_WorldVersion++;
         }
 
         // Local pose and the Euler read-back (Instantiate, RectTransform swap).
@@ -420,7 +368,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The Transform of a UI object.</summary>
     public sealed class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get; set; }
@@ -428,13 +375,6 @@ namespace UnityEngine
 
         internal RectTransform()
         {
-        }
-
-        internal override void CopySettingsFrom(Component source)
-        {
-            RectTransform s = (RectTransform)source;
-            anchoredPosition = s.anchoredPosition;
-            sizeDelta = s.sizeDelta;
         }
     }
 }

@@ -17,11 +17,6 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
-        }
-
         /// <summary>Runs every listener; an exception in one is printed as an error and the rest still run.</summary>
         public void Invoke()
         {
@@ -69,23 +64,11 @@ namespace UnityEngine.UI
     public abstract class Graphic : Behaviour
     {
         public Color color { get; set; } = Color.white;
-
-        internal override void CopySettingsFrom(Component source)
-        {
-            base.CopySettingsFrom(source);
-            color = ((Graphic)source).color;
-        }
     }
 
     public class Text : Graphic
     {
         public string text { get; set; } = "";
-
-        internal override void CopySettingsFrom(Component source)
-        {
-            base.CopySettingsFrom(source);
-            text = ((Text)source).text;
-        }
     }
 
     public class Image : Graphic
@@ -95,23 +78,11 @@ namespace UnityEngine.UI
     public class RawImage : Graphic
     {
         public Texture texture { get; set; }
-
-        internal override void CopySettingsFrom(Component source)
-        {
-            base.CopySettingsFrom(source);
-            texture = ((RawImage)source).texture;
-        }
     }
 
     public class Selectable : Behaviour
     {
         public bool interactable { get; set; } = true;
-
-        internal override void CopySettingsFrom(Component source)
-        {
-            base.CopySettingsFrom(source);
-            interactable = ((Selectable)source).interactable;
-        }
     }
 
     public class Button : Selectable
@@ -126,11 +97,5 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public string text { get; set; } = "";
-
-        internal override void CopySettingsFrom(Component source)
-        {
-            base.CopySettingsFrom(source);
-            text = ((InputField)source).text;
-        }
     }
 }
