@@ -123,10 +123,11 @@ namespace Example
             if (s.Name.StartsWith("Plane"))
             {
                 Transform model = Ui.Obj("Model", go.transform).transform;
-                // The plane's sight: a trigger reaching down to the ground units, seen by its CheckCollision_Plane.
-                GameObject attack = Ui.Obj("Attack", go.transform, 0, -2, 0);
+                // The plane's sight: a trigger reaching down to the ground units (not up to the plane's own
+                // collider), seen by its CheckCollision_Plane.
+                GameObject attack = Ui.Obj("Attack", go.transform, 0, -2.5f, 0);
                 BoxCollider sight = attack.AddComponent<BoxCollider>();
-                sight.size = new Vector3(6, 5, 2);
+                sight.size = new Vector3(6, 4, 2);
                 sight.isTrigger = true;
                 attack.AddComponent<CheckCollision_Plane>();
                 PlanesController pc = go.AddComponent<PlanesController>();
