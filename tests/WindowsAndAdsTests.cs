@@ -8,10 +8,11 @@ public class WindowsAndAdsTests
     [Fact]
     public void ShopWindowIsFilledFromItsItemsAndTheTutorialPagesBothWaysWrapping()
     {
-        Play.Map(0);
-        Play.Do("press OpenWindow");
+        // The shop opens right after the map loads: the map has had its first frame and shows the saved level.
+        Play.Boot("LevelNum=12", "tutorial_gameplay=1");
+        Play.Do("press ContinuePlaying", "press OpenWindow");
         Assert.True(Play.Shown("Window_Shop"));
-        Assert.Equal("Current Level \n0", Play.Text("Canvas/Window_Shop/CurrentLevel"));
+        Assert.Equal("Current Level \n12", Play.Text("Canvas/Window_Shop/CurrentLevel"));
         Assert.Equal("Shield : 30", Play.Text("Canvas/Window_Shop/Item_Tank_2/Panel_properties/Shield"));
         Assert.Equal("Current Count : 5", Play.Text("Canvas/Window_Shop/Item_Tank_2/Panel_purchase/Text_CurrentCount"));
 

@@ -32,14 +32,17 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            Engine.RunFrame();
+            Run(0f);
         }
 
         public static void Run(float seconds)
         {
             int frames = Math.Max(1, Mathf.CeilToInt(seconds * 60f));
-            for (int i = 0; i < frames; i++)
+            // A scene loaded in the last frame gets its first frame (Start, then Update) before the host's next input, as in the engine.
+            SceneData before = null;
+            for (int i = 0; i < frames || Engine.ActiveScene != before; i++)
             {
+                before = Engine.ActiveScene;
                 Engine.RunFrame();
             }
         }
