@@ -6,7 +6,7 @@ using System;
 
 public class DataBase : MonoBehaviour
 {
-    public static string DBPHP = "http://www.gameserver.example/My-Files/Online/Games/PlayersInfos/ConquerTheWorld_Get_Set_Info.php?";
+    public static string DBPHP = "https://www.gameserver.example/My-Files/Online/Games/PlayersInfos/ConquerTheWorld_Get_Set_Info.php?";
 
     public static DataBase instance;
 
@@ -122,7 +122,9 @@ public class DataBase : MonoBehaviour
                         PCPlayerList.Add(plal);
                     }
 
-                    ChosePCPlayerTOBattle();
+                    // With no other player to fight, the search just ends.
+                    if (PCPlayerList.Count > 0)
+                        ChosePCPlayerTOBattle();
                 }
                 else if (mode == "getToplist")
                 {
@@ -148,8 +150,8 @@ public class DataBase : MonoBehaviour
 
 
 
-            ArmyManager.instance.Window_SearchingForFighter.SetActive(false);
         }
+        ArmyManager.instance.Window_SearchingForFighter.SetActive(false);
         LoadingScreen.SetActive(false);
     }
 

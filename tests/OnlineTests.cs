@@ -41,6 +41,12 @@ public class OnlineTests
             Assert.True(Play.Shown("Window_ListPlayers") && !Play.Shown("Window_UserName") && !Play.Shown("Window_Loading"));
             Assert.Equal("ali", Play.Text("Canvas/Window_ListPlayers/List_10_Players/Row_1"));
             Assert.Equal("2", Play.Text("Canvas/Window_ListPlayers/PlayerLevel"));
+
+            // No one else to fight online: the search ends and the roster stays.
+            Play.Do("press Close_ListPlayers");
+            Play.Roster(("Tank_1", 1));
+            Play.Do("press StartBattle_online");
+            Assert.True(Play.Shown("Window_Army") && !Play.Shown("Window_Searching") && !Play.Shown("Window_PlayerVSCom"));
         }
     }
 
@@ -89,7 +95,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void WithTheServerStoppedThePressesOnlyHideTheLoadingScreen()
+    public void WithTheServerStoppedThePressesLeaveNoWindowWaiting()
     {
         Device("http://127.0.0.1:" + Play.FreePort() + "/", 2);
         PlayerPrefs.SetString("username", "Ali");
@@ -98,6 +104,6 @@ public class OnlineTests
         Assert.False(Play.Shown("Window_Loading") || Play.Shown("Window_ListPlayers") || Play.Shown("Window_UserName"));
         Play.Roster(("Tank_1", 1));
         Play.Do("press StartBattle_online", "wait 3.1");
-        Assert.False(Play.Shown("Window_Loading") || Play.Shown("Window_PlayerVSCom") || GPManager.StartBattle);
+        Assert.False(Play.Shown("Window_Loading") || Play.Shown("Window_Searching") || Play.Shown("Window_PlayerVSCom") || GPManager.StartBattle);
     }
 }
