@@ -159,10 +159,11 @@ public class ArmyManager : MonoBehaviour
         DestroyAllArmy();
 
 
-        // Chosen and deployed units are zeroed here without being added back to Values[0]. Free
-        // fighters are refilled to their Values[3] stock on every open.
+        // Chosen units left from the last open go back to Values[0]; deployed units are zeroed.
+        // Free fighters are refilled to their Values[3] stock on every open.
         for(int i=0; i< fighter.Length; i++)
         {
+            fighter[i].Values[0] += fighter[i].Values[1];
             fighter[i].Values[1] = 0;
             fighter[i].Values[2] = 0;
             if(fighter[i].Free)
@@ -399,9 +400,10 @@ public class ArmyManager : MonoBehaviour
 		for(int i=0; i< fighter.Length; i++)
         {
 			FightersRemainingCount += fighter [i].Values [1];
-			// Must run after the battle, because Values[1] and Values[2] are only reset when the
-			// roster opens again.
+			// Must run after the battle. Values[1] and Values[2] are cleared once credited, so a
+			// later open or battle does not credit them again.
 			fighter [i].Values [0] += fighter [i].Values [1] + fighter [i].Values [2];
+			fighter [i].Values [1] = fighter [i].Values [2] = 0;
 		}
 
 		if(status == "win")

@@ -84,15 +84,20 @@ public class MapAndRosterTests
         ArmyManager am = ArmyManager.instance;
         Assert.False(am.CreateFighterInGamePlay("Tank_2"));
 
-        // Two chosen, two placed, both alive at the win: all five owned again.
-        Play.Do("press OpenArmyManagerWindow", "press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2");
+        // Chosen, then back to the map: the roster opens again with all five owned.
+        Play.Do("press OpenArmyManagerWindow", "press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2", "press btn_Back", "press OpenArmyManagerWindow");
+        Assert.Equal(5, Play.Owned("Tank_2"));
+
+        // Three chosen, two placed, both alive at the win: all five owned again.
+        Play.Do("press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2");
         Assert.True(am.CreateFighterInGamePlay("Tank_2") && am.CreateFighterInGamePlay("Tank_2"));
-        Assert.False(am.CreateFighterInGamePlay("Tank_2"));
         am.CalculateArmyRemainning("win");
         Assert.Equal(5, Play.Owned("Tank_2"));
 
-        // The next battle must not add the first battle's survivors back again.
-        Play.Do("press btn_Back", "press OpenArmyManagerWindow", "press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2");
+        // The next open and battle must not add the first battle's units back again.
+        Play.Do("press OpenArmyManagerWindow");
+        Assert.Equal(5, Play.Owned("Tank_2"));
+        Play.Do("press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2");
         Assert.True(am.CreateFighterInGamePlay("Tank_2"));
         am.DestroyedFighter("Tank_2(Clone)");
         am.DestroyedFighter("Tank_2(Clone)");
