@@ -163,11 +163,14 @@ public class CannonController : MonoBehaviour
 
 
     /// <summary>
-    /// Damage has no caller in this class. Health at or below zero spawns the effect, reports
-    /// player losses, then destroys this unit.
+    /// Damage has no caller in this class. The hit that takes Health to zero or below spawns the
+    /// effect, reports player losses, then destroys this unit.
     /// </summary>
     void Damage(int damage)
     {
+        // A unit already at zero is only waiting for its deferred Destroy, so it dies once.
+        if (Health <= 0)
+            return;
         Health -= damage;
 
         transform.Find("ProgressBar_Army").GetComponent<ProgressBar>().GetDamaged(damage);

@@ -111,6 +111,9 @@ public class FighterPlanesController : MonoBehaviour
 
     void Damage(int damage)
     {
+        // A unit already at zero is only waiting for its deferred Destroy, so it dies once.
+        if (Health <= 0)
+            return;
         Health -= damage;
 
         if (Health <= 0)

@@ -169,6 +169,9 @@ public class PlanesController : MonoBehaviour
 
     void Damage(int damage)
     {
+        // A unit already at zero is only waiting for its deferred Destroy, so it dies once.
+        if (Health <= 0)
+            return;
         Health -= damage;
 
         transform.Find("ProgressBar_Army").GetComponent<ProgressBar>().GetDamaged(damage);

@@ -315,6 +315,9 @@ public class VehiclesController : MonoBehaviour
 
     void Damage(int damage)
     {
+        // A unit already at zero is only waiting for its deferred Destroy, so it dies once.
+        if (Health <= 0)
+            return;
         // Health can go below zero; only <= 0 matters.
         Health = Health - damage;
 

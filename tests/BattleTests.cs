@@ -57,6 +57,12 @@ public class BattleTests
         Assert.Equal("1", Play.Text("Canvas/GamePlayPanel/Scroll/Buttons_GamePlay/SelectedObject_Cannon_2/Count"));
         Play.Do("press SelectedObject_Tank_1", "click Tile_1");
         Assert.Equal(2, Play.Units("Player_Container").Count);
+
+        // Two hits in one frame: the cannon is lost once, and the other placed cannon still counts.
+        Play.Do("press SelectedObject_Cannon_2", "click Tile_2");
+        cannon.SendMessage("Damage", 500, SendMessageOptions.DontRequireReceiver);
+        cannon.SendMessage("Damage", 500, SendMessageOptions.DontRequireReceiver);
+        Assert.Equal(1, ArmyManager.instance.fighter.First(f => f.Name == "Cannon_2").Values[2]);
     }
 
     [Fact]
