@@ -43,4 +43,10 @@ public class WFX_ParticleMeshBillboard : MonoBehaviour
         }
         mesh.vertices = rvertices;
     }
+
+    // The copy made in Awake belongs to this object alone, so it goes with it.
+    void OnDestroy()
+    {
+        Destroy(mesh);
+    }
 }

@@ -91,5 +91,7 @@ public class WindowsAndAdsTests
         Assert.NotSame(prefab, turned);
         Assert.True(Quaternion.Inverse(effect.transform.rotation) * (Camera.main.transform.rotation * prefab.vertices[0]) == turned.vertices[0]);
         Assert.True(Play.Until(() => effect == null, 3));
+        Play.Do("wait 0.1");
+        Assert.True(turned == null);
     }
 }

@@ -27,7 +27,7 @@ namespace UnityEngine
     {
         const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        internal MethodInfo Awake, OnEnable, Start, Update, OnTriggerEnter, OnTriggerExit, OnMouseDown, OnWillRenderObject;
+        internal MethodInfo Awake, OnEnable, Start, Update, OnTriggerEnter, OnTriggerExit, OnMouseDown, OnWillRenderObject, OnDestroy;
 
         static readonly Dictionary<Type, ScriptInfo> s_Infos = new Dictionary<Type, ScriptInfo>();
 
@@ -47,7 +47,8 @@ namespace UnityEngine
                 OnTriggerEnter = FindMethod(type, "OnTriggerEnter", collider),
                 OnTriggerExit = FindMethod(type, "OnTriggerExit", collider),
                 OnMouseDown = FindMethod(type, "OnMouseDown", Type.EmptyTypes),
-                OnWillRenderObject = FindMethod(type, "OnWillRenderObject", Type.EmptyTypes)
+                OnWillRenderObject = FindMethod(type, "OnWillRenderObject", Type.EmptyTypes),
+                OnDestroy = FindMethod(type, "OnDestroy", Type.EmptyTypes)
             };
             s_Infos[type] = info;
             return info;
@@ -539,6 +540,11 @@ namespace UnityEngine
                 c.OnEngineDisable();
             }
             (c as MonoBehaviour)?.StopCoroutinesInternal();
+            // Destroy (not a scene unload) gives a woken script its OnDestroy.
+            if (c is MonoBehaviour mb && mb.m_Awoken && ScriptInfo.Get(mb.GetType()).OnDestroy != null)
+            {
+                Call(mb, ScriptInfo.Get(mb.GetType()).OnDestroy, null);
+            }
         }
 
 
