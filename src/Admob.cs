@@ -15,10 +15,11 @@ public class Admob : MonoBehaviour {
 	//Setting Ad to load immediately
 	bool InterstitialShowWhenLoad;
 	/// <summary>
-	/// Defaults to true, so every rewarded load that completes shows the video at once, including
-	/// the reload requested right after a show.
+	/// Defaults to false, so the reload requested right after a show waits for the next show.
 	/// </summary>
-	bool RewardBasedVideShowWhenLoad = true;
+	bool RewardBasedVideShowWhenLoad;
+	//Set when the video gives its reward, so the close that follows is not reported as a cancel
+	bool RewardBasedVideoRewarded;
 	
 	//Struct in which we need to put ids from Admob account
 	[System.Serializable]
@@ -103,7 +104,7 @@ public class Admob : MonoBehaviour {
 	//Request Interstitial
 	public void RequestInterstitialAds () {
 		string idInterstitial = Android.Interstitial;
-		// Each call replaces the field, so ShowInterstitial and the handlers below act on this
+		// Each call replaces the field, so ShowInterstitial and the loaded handler act on this
 		// newest ad only.
 		interstitial = new InterstitialAd (idInterstitial);
 		AdRequest request = new AdRequest.Builder().Build();
@@ -143,14 +144,15 @@ public class Admob : MonoBehaviour {
 		//Called when an ad request has successfully closed
 		void Interstitial_OnAdClosed (object sender, EventArgs e)
 		{
-			
+			((InterstitialAd)sender).Destroy ();
 	}
 	
 	//Called when an ad request failed to load.
 	void Interstitial_OnAdFailedToLoad(object sender, EventArgs e)
 	{
-		// Retries at once with no delay or limit, and each retry builds a new interstitial with
-		// its own handlers.
+		// Retries at once with no delay or limit; each retry builds a new interstitial with its own
+		// handlers, so the failed one is destroyed first.
+		((InterstitialAd)sender).Destroy ();
 		RequestInterstitialAds ();
 		
 	}
@@ -212,10 +214,13 @@ public class Admob : MonoBehaviour {
 	private void HandleRewardBasedVideoStarted (object sender, EventArgs args){
 	}
 	private void HandleRewardBasedVideoClosed (object sender, EventArgs args){
-		// This runs on every close, whether or not a reward was given.
-		UserCancelTheVideo ();
+		// A close is a cancel only when no reward was given since the last close.
+		if (!RewardBasedVideoRewarded)
+			UserCancelTheVideo ();
+		RewardBasedVideoRewarded = false;
 	}
 	private void HandleRewardBasedVideoRewarded (object sender, Reward args){
+		RewardBasedVideoRewarded = true;
 		UserCompletedTheVideo ();
 	}
 	private void HandleRewardBasedVideoLeftApplication (object sender, EventArgs args){

@@ -74,7 +74,7 @@ public class WindowsAndAdsTests
         string video = Play.Do("press RequestRewardBasedVideo");
         Assert.Contains("ad: rewarded rewarded-test", video);
         Assert.Contains("log: UserCompletedTheVideo", video);
-        Assert.Contains("log: UserCancelTheVideo", video);
+        Assert.DoesNotContain("log: UserCancelTheVideo", video);
         Assert.Contains("ad: interstitial interstitial-test", Play.Battle(("Tank_1", 1)));
 
         Assert.True(Play.Until(() => Play.Units("Enemy_Container").Count > 0, 5));

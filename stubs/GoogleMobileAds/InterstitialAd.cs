@@ -49,5 +49,11 @@ namespace GoogleMobileAds.Api
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Releases the ad: it is no longer loaded and cannot be shown.</summary>
+        public void Destroy()
+        {
+            loaded = false;
+        }
     }
 }

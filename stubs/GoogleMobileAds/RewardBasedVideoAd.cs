@@ -5,10 +5,9 @@ namespace GoogleMobileAds.Api
 {
     /// <summary>
     /// The one shared rewarded-video ad. A load completes at once, inside LoadAd.
-    /// Admob.cs shows the video from its OnAdLoaded handler, and its ShowRewardBasedVideo calls Show and
-    /// then requests again. That ends: the handler's Show requests nothing, and the request made after
-    /// Show returns loads and shows one more video at most. Show uses the ad up before it raises its
-    /// events, so a Show from one of them finds nothing loaded, and a load asked for there is kept.
+    /// Admob.cs's ShowRewardBasedVideo calls Show and then requests again; its OnAdLoaded handler shows
+    /// only when its show-when-loaded flag is set. Show uses the ad up before it raises its events, so a
+    /// Show from one of them finds nothing loaded, and a load asked for there is kept.
     /// </summary>
     public class RewardBasedVideoAd
     {
