@@ -298,7 +298,7 @@ public class PC_Plans : MonoBehaviour
 
                 int countingPostions = 5;
                 // Rerolls up to six times to avoid the last used or blocked point. If every reroll
-                // fails, countingPostions ends at -1 and nothing is spawned.
+                // fails, r is still that point and nothing is spawned.
                 while (r == oldRandom && countingPostions > -1)
                 {
                     r = Random.Range(0, Postions.childCount);
@@ -316,7 +316,7 @@ public class PC_Plans : MonoBehaviour
                     }
                 }
 
-                if (countingPostions > -1)
+                if (r != oldRandom)
                 {
                     oldRandom = r;
 

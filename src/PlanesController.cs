@@ -44,7 +44,7 @@ public class PlanesController : MonoBehaviour
         StartingRotation = Model.localEulerAngles;
 
         if(PointerR != null && PointerL != null){
-            if(transform.eulerAngles.y == 90){
+            if(Mathf.Approximately(transform.eulerAngles.y, 90)){
                 Weapon.fringPointer = PointerL;
             }else{
                 Weapon.fringPointer = PointerR;

@@ -441,6 +441,12 @@ namespace UnityEngine
 
         public static float Abs(float f) { return System.Math.Abs(f); }
 
+        // Equal within a millionth of the larger magnitude (and a few float epsilons near zero).
+        public static bool Approximately(float a, float b)
+        {
+            return System.Math.Abs(b - a) < System.Math.Max(1e-6f * System.Math.Max(System.Math.Abs(a), System.Math.Abs(b)), float.Epsilon * 8);
+        }
+
         public static float Clamp01(float value)
         {
             if (value < 0f) return 0f;
