@@ -159,13 +159,12 @@ public class ArmyManager : MonoBehaviour
         DestroyAllArmy();
 
 
-        // Chosen units left from the last open go back to Values[0]; deployed units are zeroed.
-        // Free fighters are refilled to their Values[3] stock on every open.
+        // Chosen units left from the last open go back to Values[0]. Free fighters are refilled to
+        // their Values[3] stock on every open.
         for(int i=0; i< fighter.Length; i++)
         {
             fighter[i].Values[0] += fighter[i].Values[1];
             fighter[i].Values[1] = 0;
-            fighter[i].Values[2] = 0;
             if(fighter[i].Free)
                 fighter[i].Values[0] = fighter[i].Values[3];
         }

@@ -88,14 +88,16 @@ public class MapAndRosterTests
         Play.Do("press OpenArmyManagerWindow", "press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2", "press btn_Back", "press OpenArmyManagerWindow");
         Assert.Equal(5, Play.Owned("Tank_2"));
 
-        // Three chosen, two placed, both alive at the win: all five owned again.
-        Play.Do("press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2");
+        // Two chosen and placed, one more chosen, the two alive at the win: all five owned again.
+        Play.Do("press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2");
         Assert.True(am.CreateFighterInGamePlay("Tank_2") && am.CreateFighterInGamePlay("Tank_2"));
+        Assert.False(am.CreateFighterInGamePlay("Tank_2"));
+        Play.Do("press ChoseOneToBattle_Tank_2");
         am.CalculateArmyRemainning("win");
         Assert.Equal(5, Play.Owned("Tank_2"));
 
         // The next open and battle must not add the first battle's units back again.
-        Play.Do("press OpenArmyManagerWindow");
+        Play.Do("press btn_Back", "press OpenArmyManagerWindow");
         Assert.Equal(5, Play.Owned("Tank_2"));
         Play.Do("press ChoseOneToBattle_Tank_2", "press ChoseOneToBattle_Tank_2");
         Assert.True(am.CreateFighterInGamePlay("Tank_2"));
