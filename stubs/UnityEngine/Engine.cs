@@ -541,9 +541,9 @@ namespace UnityEngine
             }
             (c as MonoBehaviour)?.StopCoroutinesInternal();
             // Destroy (not a scene unload) gives a woken script its OnDestroy.
-            if (c is MonoBehaviour mb && mb.m_Awoken && ScriptInfo.Get(mb.GetType()).OnDestroy != null)
+            if (c is MonoBehaviour mb && mb.m_Awoken && ScriptInfo.Get(mb.GetType()).OnDestroy is MethodInfo onDestroy)
             {
-                Call(mb, ScriptInfo.Get(mb.GetType()).OnDestroy, null);
+                Call(mb, onDestroy, null);
             }
         }
 
