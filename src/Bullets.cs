@@ -56,8 +56,8 @@ public class Bullets : MonoBehaviour
         {
             if (Effect != null)
             {
-                Transform effect = Instantiate(Effect, transform.position,
-                 Quaternion.FromToRotation(Vector3.up, transform.up)) as Transform;
+                Instantiate(Effect, transform.position,
+                 Quaternion.FromToRotation(Vector3.up, transform.up));
             }
 
             // A DamageRange of 0 means a single target; any other value damages every non-shooter
@@ -93,8 +93,8 @@ public class Bullets : MonoBehaviour
 
         if (Effect != null)
         {
-            Transform effect = Instantiate(Effect, transform.position,
-            Quaternion.FromToRotation(Vector3.up, transform.up)) as Transform;
+            Instantiate(Effect, transform.position,
+            Quaternion.FromToRotation(Vector3.up, transform.up));
         }
 
         Destroy(gameObject);

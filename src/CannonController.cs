@@ -155,7 +155,7 @@ public class CannonController : MonoBehaviour
             missle.GetComponent<Bullets>().DamageRange = Weapon.damageRange;
             if (Weapon.ShootEffect != null)
             {
-                Transform Effect = Instantiate(Weapon.ShootEffect, Weapon.fringPointer.position, Weapon.fringPointer.rotation) as Transform;
+                Instantiate(Weapon.ShootEffect, Weapon.fringPointer.position, Weapon.fringPointer.rotation);
 
             }
         }
@@ -177,7 +177,7 @@ public class CannonController : MonoBehaviour
 
         if (Health <= 0)
         {
-            Transform Effect = Instantiate(Resources.Load("Effects/TankDestroied", typeof(Transform)), transform.position, transform.rotation) as Transform;
+            Instantiate(Resources.Load("Effects/TankDestroied", typeof(Transform)), transform.position, transform.rotation);
 
             DecreaseArmyCount();
             Destroy(gameObject);

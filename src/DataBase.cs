@@ -115,9 +115,9 @@ public class DataBase : MonoBehaviour
                     {
                         string[] ind = data[i].Split('|');
                         PCPlayersList plal = new PCPlayersList();
-                        plal.PCPlayerID = int.Parse(ind[0].ToString());
-                        plal.PCPlayerName = ind[1].ToString().ToLower();
-                        plal.PCPlayerLevel = ind[2].ToString();
+                        plal.PCPlayerID = int.Parse(ind[0]);
+                        plal.PCPlayerName = ind[1].ToLower();
+                        plal.PCPlayerLevel = ind[2];
 
                         PCPlayerList.Add(plal);
                     }
@@ -128,18 +128,18 @@ public class DataBase : MonoBehaviour
                 }
                 else if (mode == "getToplist")
                 {
-                    PlayerWins = int.Parse(First[1].ToString());
+                    PlayerWins = int.Parse(First[1]);
 
                     for (int i = 1; i < data.Length - 1; i++)
                     {
                         string[] _data = data[i].Split('|');
                         _data[0] = ArabicSupport.ArabicFixer.Fix(_data[0]);
-                        List_10_Players.GetChild(i - 1).GetComponent<Text>().text = _data[0].ToString().ToLower();
-                        List_10_Players.GetChild(i - 1).GetChild(0).GetComponent<Text>().text = _data[1].ToString();
-                        List_10_Players.GetChild(i - 1).GetChild(1).GetComponent<Text>().text = _data[2].ToString();
+                        List_10_Players.GetChild(i - 1).GetComponent<Text>().text = _data[0].ToLower();
+                        List_10_Players.GetChild(i - 1).GetChild(0).GetComponent<Text>().text = _data[1];
+                        List_10_Players.GetChild(i - 1).GetChild(1).GetComponent<Text>().text = _data[2];
                     }
 
-                    PlayerNameUI.text = ArabicSupport.ArabicFixer.Fix((PlayerPrefs.GetString("username").ToLower()));
+                    PlayerNameUI.text = ArabicSupport.ArabicFixer.Fix(PlayerPrefs.GetString("username").ToLower());
                     PlayerLevelUI.text = GPManager.LevelNum.ToString();
                     PlayerWinsUI.text = PlayerWins.ToString();
 
@@ -217,7 +217,6 @@ public class DataBase : MonoBehaviour
 
     bool Check_Email_Format(InputField input)
     {
-        bool _checker = false;
         bool _checkI = false;
         bool _checkU = false;
 
@@ -234,12 +233,7 @@ public class DataBase : MonoBehaviour
             }
         }
 
-        if (_checkI && _checkU)
-        {
-            _checker = true;
-        }
-        
-        return _checker;
+        return _checkI && _checkU;
     }
 
     void HideMessage()

@@ -41,7 +41,7 @@ public class Destroy_Gate : MonoBehaviour
             {
                 if (Effect != null)
                 {
-                    Transform go = Instantiate(Effect, transform.position, Quaternion.identity);
+                    Instantiate(Effect, transform.position, Quaternion.identity);
                 }
                 if (transform.tag == "Player")
                 {

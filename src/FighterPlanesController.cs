@@ -103,8 +103,8 @@ public class FighterPlanesController : MonoBehaviour
 
         if (Weapon.ShootEffect != null)
         {
-            Transform Effect = Instantiate(Weapon.ShootEffect, Weapon.fringPointerL.position, Weapon.fringPointerL.rotation) as Transform;
-            Transform Effect2 = Instantiate(Weapon.ShootEffect, Weapon.fringPointerR.position, Weapon.fringPointerR.rotation) as Transform;
+            Instantiate(Weapon.ShootEffect, Weapon.fringPointerL.position, Weapon.fringPointerL.rotation);
+            Instantiate(Weapon.ShootEffect, Weapon.fringPointerR.position, Weapon.fringPointerR.rotation);
         }
     }
 
@@ -118,7 +118,7 @@ public class FighterPlanesController : MonoBehaviour
 
         if (Health <= 0)
         {
-            Transform Effect = Instantiate(Resources.Load("Effects/TankDestroied", typeof(Transform)), transform.position, transform.rotation) as Transform;
+            Instantiate(Resources.Load("Effects/TankDestroied", typeof(Transform)), transform.position, transform.rotation);
             DecreaseArmyCount();
 
             Destroy(gameObject);

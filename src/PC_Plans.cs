@@ -60,7 +60,6 @@ public class PC_Plans : MonoBehaviour
     /// </summary>
     private int NumberToCreate(int lvl)
     {
-        int num;
         int x = 2;
         if (lvl > 10)
             x = 0;
@@ -105,11 +104,9 @@ public class PC_Plans : MonoBehaviour
         if (lvl >= 40)
             x++;
 
-        // The division is integer division before RoundToInt, so the result is truncated. With
-        // MaxArmyCount 30 and x = 4 the result is 7, not 8.
-        num = Mathf.RoundToInt(ArmyManager.MaxArmyCount / x);
-
-        return num;
+        // Integer division truncates the result. With MaxArmyCount 30 and x = 4 the result is 7,
+        // not 8.
+        return ArmyManager.MaxArmyCount / x;
     }
 
     /// <summary>
@@ -118,17 +115,15 @@ public class PC_Plans : MonoBehaviour
     /// </summary>
     public void PCFightersPlanes(int level)
     {
-        LevelsPlans obj = new LevelsPlans();
-
         // Num2 is always 3 below Num. Because int Random.Range excludes its upper bound, each
         // optional type gets a count from Num-3 to Num-1.
         int Num = NumberToCreate(level) + Random.Range(5, 15);
-        int Num2 = Mathf.RoundToInt(Num - 3);
+        int Num2 = Num - 3;
 
         for (int i = 1; i < Levels.Count; i++)
         {
 
-            obj = Levels[i];
+            LevelsPlans obj = Levels[i];
 
             obj.Name = "Level " + i;
             // The spawn interval shrinks by 0.02 s per index, for example 2.28 s at index 1 and
@@ -222,9 +217,6 @@ public class PC_Plans : MonoBehaviour
         timer_shelling = Time.time + invoke_shelling;
 
         ListOfCounts = new List<ObjectDetails>();
-        ListOfCounts.Clear();
-
-        ObjectDetails obj = new ObjectDetails();
 
         AddWeaponToTheList("Tank_1", Levels[GPManager.LevelNum].Tank1);
         AddWeaponToTheList("Tank_2", Levels[GPManager.LevelNum].Tank2);
@@ -335,11 +327,9 @@ public class PC_Plans : MonoBehaviour
     /// </summary>
     private string ChoseOneToCreate()
     {
-        string NmaeItem = string.Empty;
         int R = Random.Range(0, ListOfCounts.Count);
-        NmaeItem = ListOfCounts[R].ObjectName;
-        ObjectDetails a = new ObjectDetails();
-        a = ListOfCounts[R];
+        string NmaeItem = ListOfCounts[R].ObjectName;
+        ObjectDetails a = ListOfCounts[R];
         a.ObjectCount--;
         if (a.ObjectCount <= 0)
         {

@@ -156,10 +156,10 @@ public class PlanesController : MonoBehaviour
                 // With both pointers set, the effect plays at both sides, while only one missile
                 // is fired.
                 if(PointerR != null && PointerL != null){
-                    Transform Effect = Instantiate(Weapon.ShootEffect, PointerL.position, Weapon.fringPointer.rotation) as Transform;
-                    Transform Effect2 = Instantiate(Weapon.ShootEffect, PointerR.position, Weapon.fringPointer.rotation) as Transform;
+                    Instantiate(Weapon.ShootEffect, PointerL.position, Weapon.fringPointer.rotation);
+                    Instantiate(Weapon.ShootEffect, PointerR.position, Weapon.fringPointer.rotation);
                 }else{
-                    Transform Effect = Instantiate(Weapon.ShootEffect, Weapon.fringPointer.position, Weapon.fringPointer.rotation) as Transform;
+                    Instantiate(Weapon.ShootEffect, Weapon.fringPointer.position, Weapon.fringPointer.rotation);
                 }
 
             }
@@ -178,7 +178,7 @@ public class PlanesController : MonoBehaviour
 
         if (Health <= 0)
         {
-            Transform Effect = Instantiate(Resources.Load("Effects/TankDestroied", typeof(Transform)), transform.position, transform.rotation) as Transform;
+            Instantiate(Resources.Load("Effects/TankDestroied", typeof(Transform)), transform.position, transform.rotation);
             DecreaseArmyCount();
 
             Destroy(gameObject);

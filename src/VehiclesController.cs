@@ -75,7 +75,7 @@ public class VehiclesController : MonoBehaviour
 
     void CheckCarNear()
     {
-        Vector3 forward = transform.TransformDirection(Vector3.forward) * 1;
+        Vector3 forward = transform.TransformDirection(Vector3.forward);
         RaycastHit hit;
         // The ray has priority: the sphere search below runs only on frames where the ray hits
         // nothing.
@@ -273,7 +273,7 @@ public class VehiclesController : MonoBehaviour
 
             if (Weapon.ShootEffect != null)
             {
-                Transform effect = Instantiate(Weapon.ShootEffect, Weapon.fringPointer.position,
+                Instantiate(Weapon.ShootEffect, Weapon.fringPointer.position,
                     Weapon.fringPointer.rotation);
             }
         }
@@ -324,8 +324,8 @@ public class VehiclesController : MonoBehaviour
         transform.Find("ProgressBar_Army").GetComponent<ProgressBar>().GetDamaged(damage);
         if (Health <= 0)
         {
-            Transform effect1 = Instantiate(Resources.Load("Effects/TankDestroied", typeof(Transform)),
-                transform.position, transform.rotation) as Transform;
+            Instantiate(Resources.Load("Effects/TankDestroied", typeof(Transform)),
+                transform.position, transform.rotation);
 
             // Only Player-tagged units are reported to ArmyManager.
             DecreaseArmyCount();

@@ -10,7 +10,7 @@ public class WFX_ParticleMeshBillboard : MonoBehaviour
     void Awake()
     {
         // Works on a copy so that editing vertices never changes the shared mesh asset.
-        mesh = Instantiate(GetComponent<ParticleSystemRenderer>().mesh) as Mesh;
+        mesh = Instantiate(GetComponent<ParticleSystemRenderer>().mesh);
         GetComponent<ParticleSystemRenderer>().mesh = mesh;
         
         // The unrotated shape, kept so each render starts from the original vertices rather than
