@@ -44,7 +44,7 @@ public class Bullets : MonoBehaviour
             transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * RotationSpeed);
             // Homing replaces the physics velocity every frame with a fixed speed of 10,
             // overriding the launch force.
-            rigidbody.velocity = transform.transform.forward * MovementSpeed;
+            rigidbody.velocity = transform.forward * MovementSpeed;
 
         }
     }

@@ -92,11 +92,11 @@ public class CannonController : MonoBehaviour
                     foreach (Collider el in hitColliders)
                     {
                         if (!el) continue;
-                        if ((el.GetComponent<Collider>().tag == "Enemy" && transform.tag != "Enemy") || (el.GetComponent<Collider>().tag == "Player" && transform.tag != "Player"))
+                        if ((el.tag == "Enemy" && transform.tag != "Enemy") || (el.tag == "Player" && transform.tag != "Player"))
                         {
-                            if (el.GetComponent<Collider>().name != "Enemy_Gate" && el.GetComponent<Collider>().name != "Player_Gate")
+                            if (el.name != "Enemy_Gate" && el.name != "Player_Gate")
                             {
-                                currentTarget = el.GetComponent<Collider>().transform;
+                                currentTarget = el.transform;
                                 break;
                             }
                         }

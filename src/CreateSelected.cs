@@ -18,7 +18,7 @@ public class CreateSelected : MonoBehaviour
             Vector3 temppos = new Vector3(transform.position.x, 0.75f, transform.position.z);
             for (int i = 0; i < PlayerContainer.childCount; i++)
             {
-                if (PlayerContainer.GetChild(i).transform.position == temppos)
+                if (PlayerContainer.GetChild(i).position == temppos)
                 {
                     if (GPManager.instance.ChosedArmyName == "Cannon_1" || GPManager.instance.ChosedArmyName == "Cannon_2" || GPManager.instance.ChosedArmyName == "Cannon_3")
                     {
@@ -37,7 +37,7 @@ public class CreateSelected : MonoBehaviour
                     {
                         // Planes fly at height 5, and their Attack child also gets the Player tag.
                         Fighter.position = new Vector3(Fighter.position.x, 5, Fighter.position.z);
-                        Fighter.transform.Find("Attack").transform.tag = "Player";
+                        Fighter.Find("Attack").tag = "Player";
                     }
                     else
                     {

@@ -131,67 +131,67 @@ public class GPManager : MonoBehaviour
         if (level >= 4)
         {
             ArmyManagerButtons.GetChild(2).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(2).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(2).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 7)
         {
             ArmyManagerButtons.GetChild(3).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(3).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(3).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 10)
         {
             ArmyManagerButtons.GetChild(4).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(4).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(4).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 12)
         {
             ArmyManagerButtons.GetChild(5).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(5).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(5).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 15)
         {
             ArmyManagerButtons.GetChild(6).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(6).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(6).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 17)
         {
             ArmyManagerButtons.GetChild(7).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(7).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(7).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 20)
         {
             ArmyManagerButtons.GetChild(8).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(8).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(8).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 22)
         {
             ArmyManagerButtons.GetChild(9).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(9).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(9).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 25)
         {
             ArmyManagerButtons.GetChild(10).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(10).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(10).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 28)
         {
             ArmyManagerButtons.GetChild(11).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(11).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(11).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 30)
         {
             ArmyManagerButtons.GetChild(12).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(12).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(12).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 35)
         {
             ArmyManagerButtons.GetChild(13).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(13).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(13).Find("Count").gameObject.SetActive(true);
         }
         if (level >= 40)
         {
             ArmyManagerButtons.GetChild(14).GetComponent<Button>().interactable = true;
-            ArmyManagerButtons.GetChild(14).transform.Find("Count").gameObject.SetActive(true);
+            ArmyManagerButtons.GetChild(14).Find("Count").gameObject.SetActive(true);
         }
     }
 

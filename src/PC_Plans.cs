@@ -279,7 +279,7 @@ public class PC_Plans : MonoBehaviour
                 for (int i = 0; i < EnemiesContainer.childCount; i++)
                 {
                     Vector3 boxText = new Vector3(Postions.GetChild(r).position.x, 0.75f, Postions.GetChild(r).position.z);
-                    if (EnemiesContainer.GetChild(i).transform.position == boxText)
+                    if (EnemiesContainer.GetChild(i).position == boxText)
                     {
                         if (WhatumToSapwnTank == "Cannon_1" || WhatumToSapwnTank == "Cannon_2" || WhatumToSapwnTank == "Cannon_3")
                         {
@@ -298,7 +298,7 @@ public class PC_Plans : MonoBehaviour
                     for (int i = 0; i < EnemiesContainer.childCount; i++)
                     {
                         Vector3 boxText = new Vector3(Postions.GetChild(r).position.x, 0.75f, Postions.GetChild(r).position.z);
-                        if (EnemiesContainer.GetChild(i).transform.position == boxText)
+                        if (EnemiesContainer.GetChild(i).position == boxText)
                         {
                             if (WhatumToSapwnTank == "Cannon_1" || WhatumToSapwnTank == "Cannon_2" || WhatumToSapwnTank == "Cannon_3")
                             {
@@ -353,7 +353,7 @@ public class PC_Plans : MonoBehaviour
         {
             item.position = new Vector3(item.position.x, 5f, item.position.z);
             // The plane's Attack child is tagged too, so triggers treat it as an enemy.
-            item.Find("Attack").transform.tag = "Enemy";
+            item.Find("Attack").tag = "Enemy";
         }
         else
         {

@@ -86,7 +86,7 @@ public class PlanesController : MonoBehaviour
                 {
                     if (objectHit.name == "Attack")
                     {
-                        currentTarget = objectHit.transform.parent;
+                        currentTarget = objectHit.parent;
                     }
                     else {
                         currentTarget = objectHit;

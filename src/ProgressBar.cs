@@ -11,7 +11,7 @@ public class ProgressBar : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        ValueBar = transform.Find("ValueBar").transform;
+        ValueBar = transform.Find("ValueBar");
         StartScaleX = ValueBar.localScale.x;
         StartPostionX = ValueBar.localPosition.x;
 

@@ -118,7 +118,7 @@ public class VehiclesController : MonoBehaviour
                     if (Weapon.weaponAix != null)
                     {
                         if (currentTarget.name == "Enemy_Gate" || currentTarget.name == "Player_Gate")
-                            Weapon.weaponAix.transform.localEulerAngles = new Vector3(0, 0, 0);
+                            Weapon.weaponAix.localEulerAngles = new Vector3(0, 0, 0);
                     }
 
                     Shooting();
@@ -150,7 +150,7 @@ public class VehiclesController : MonoBehaviour
                     }
 
                     if (Weapon.weaponAix != null)
-                        Weapon.weaponAix.transform.localEulerAngles = new Vector3(0, 0, 0);
+                        Weapon.weaponAix.localEulerAngles = new Vector3(0, 0, 0);
 
                     Collider[] Aroundhits = Physics.OverlapSphere(transform.position, RangeFireDistance);
                     // Each match overwrites currentTarget, so the last qualifying collider in the
@@ -200,14 +200,14 @@ public class VehiclesController : MonoBehaviour
                             GetComponent<AudioSource>().Play();
                         }
 
-                        Weapon.weaponAix.transform.localEulerAngles = new Vector3(0, 0, 0);
+                        Weapon.weaponAix.localEulerAngles = new Vector3(0, 0, 0);
                     }
                     else
                     {
                         // weaponAix is used here without a null check, so it must be assigned on
                         // units that have a RangeFireDistance.
                         if (currentTarget.name == "Enemy_Gate" || currentTarget.name == "Player_Gate")
-                            Weapon.weaponAix.transform.localEulerAngles = new Vector3(0, 0, 0);
+                            Weapon.weaponAix.localEulerAngles = new Vector3(0, 0, 0);
                         else
                             RotateToTheTarget();
 
