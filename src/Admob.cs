@@ -17,7 +17,7 @@ public class Admob : MonoBehaviour {
 	/// <summary>
 	/// Defaults to false, so the reload requested right after a show waits for the next show.
 	/// </summary>
-	bool RewardBasedVideShowWhenLoad;
+	bool RewardBasedVideoShowWhenLoad;
 	//Set when the video gives its reward, so the close that follows is not reported as a cancel
 	bool RewardBasedVideoRewarded;
 	
@@ -199,7 +199,7 @@ public class Admob : MonoBehaviour {
 	//Rewarded Video event handlers
 
 	private void HandleRewardBasedVideoLoaded (object sender, EventArgs args){
-		if(rewardBasedVideo.IsLoaded() & RewardBasedVideShowWhenLoad){
+		if(rewardBasedVideo.IsLoaded() & RewardBasedVideoShowWhenLoad){
 			rewardBasedVideo.Show();
 		}
 	}

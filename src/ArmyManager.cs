@@ -110,8 +110,8 @@ public class ArmyManager : MonoBehaviour
 		// The tank turns toward the target and drives at 2 units per second.
 		if (MoveTankOnMap)
         {
-			Quaternion TargetTank = Quaternion.LookRotation (PointTargetOnMap.position - Tank_Map.position, Vector3.up);
-			Tank_Map.rotation = Quaternion.Slerp (Tank_Map.rotation, TargetTank, Time.deltaTime * 10);
+			Quaternion TargetRotation = Quaternion.LookRotation (PointTargetOnMap.position - Tank_Map.position, Vector3.up);
+			Tank_Map.rotation = Quaternion.Slerp (Tank_Map.rotation, TargetRotation, Time.deltaTime * 10);
 			Tank_Map.position += Tank_Map.forward * 2 * Time.deltaTime;
 
 			// Height is fixed and pitch and roll are cleared, so the slerp cannot tilt the tank
@@ -260,13 +260,13 @@ public class ArmyManager : MonoBehaviour
 			}
 		}
 
-		RectTransform ButtonTextSizea = Buttons_Chosed.GetComponent<RectTransform> ();
+		RectTransform ChosedButtonsSize = Buttons_Chosed.GetComponent<RectTransform> ();
 		// Each container gets the same formula with the count of shown fighters. Each needs at
 		// least one child, or GetChild(0) throws.
-		ButtonTextSizea.sizeDelta = new Vector2 (pos * Buttons_Chosed.GetChild(0).GetComponent<RectTransform>().sizeDelta.x  + pos * 10 + extraspace, ButtonTextSizea.sizeDelta.y);
+		ChosedButtonsSize.sizeDelta = new Vector2 (pos * Buttons_Chosed.GetChild(0).GetComponent<RectTransform>().sizeDelta.x  + pos * 10 + extraspace, ChosedButtonsSize.sizeDelta.y);
 
-		RectTransform ButtonTextSizeb = Buttons_GamePlay.GetComponent<RectTransform> ();
-		ButtonTextSizeb.sizeDelta = new Vector2 (pos * Buttons_GamePlay.GetChild(0).GetComponent<RectTransform>().sizeDelta.x + pos * 10 + extraspace, ButtonTextSizeb.sizeDelta.y);
+		RectTransform GamePlayButtonsSize = Buttons_GamePlay.GetComponent<RectTransform> ();
+		GamePlayButtonsSize.sizeDelta = new Vector2 (pos * Buttons_GamePlay.GetChild(0).GetComponent<RectTransform>().sizeDelta.x + pos * 10 + extraspace, GamePlayButtonsSize.sizeDelta.y);
 	}
 
         public void Show_GamePlay_Tutorial()

@@ -31,7 +31,7 @@ public class CannonController : MonoBehaviour
 
     void Start()
     {
-        transform.Find("ProgressBar_Army").GetComponent<ProgressBar>().StartHealt(Health);
+        transform.Find("ProgressBar_Army").GetComponent<ProgressBar>().StartHealth(Health);
     }
 
     /// <summary>

@@ -15,10 +15,10 @@ public class CreateSelected : MonoBehaviour
             bool isOK = true;
             // Units stand at y = 0.75, so an exact position match means the tile is taken. Only
             // cannons are refused on a taken tile.
-            Vector3 temppos = new Vector3(transform.position.x, 0.75f, transform.position.z);
+            Vector3 tilePosition = new Vector3(transform.position.x, 0.75f, transform.position.z);
             for (int i = 0; i < PlayerContainer.childCount; i++)
             {
-                if (PlayerContainer.GetChild(i).position == temppos)
+                if (PlayerContainer.GetChild(i).position == tilePosition)
                 {
                     if (GPManager.instance.ChosedArmyName == "Cannon_1" || GPManager.instance.ChosedArmyName == "Cannon_2" || GPManager.instance.ChosedArmyName == "Cannon_3")
                     {

@@ -113,13 +113,13 @@ public class DataBase : MonoBehaviour
                     PCPlayerList.Clear();
                     for (int i = 1; i < data.Length - 1; i++)
                     {
-                        string[] ind = data[i].Split('|');
-                        PCPlayersList plal = new PCPlayersList();
-                        plal.PCPlayerID = int.Parse(ind[0]);
-                        plal.PCPlayerName = ind[1].ToLower();
-                        plal.PCPlayerLevel = ind[2];
+                        string[] fields = data[i].Split('|');
+                        PCPlayersList player = new PCPlayersList();
+                        player.PCPlayerID = int.Parse(fields[0]);
+                        player.PCPlayerName = fields[1].ToLower();
+                        player.PCPlayerLevel = fields[2];
 
-                        PCPlayerList.Add(plal);
+                        PCPlayerList.Add(player);
                     }
 
                     // With no other player to fight, the search just ends.
@@ -132,11 +132,11 @@ public class DataBase : MonoBehaviour
 
                     for (int i = 1; i < data.Length - 1; i++)
                     {
-                        string[] _data = data[i].Split('|');
-                        _data[0] = ArabicSupport.ArabicFixer.Fix(_data[0]);
-                        List_10_Players.GetChild(i - 1).GetComponent<Text>().text = _data[0].ToLower();
-                        List_10_Players.GetChild(i - 1).GetChild(0).GetComponent<Text>().text = _data[1];
-                        List_10_Players.GetChild(i - 1).GetChild(1).GetComponent<Text>().text = _data[2];
+                        string[] fields = data[i].Split('|');
+                        fields[0] = ArabicSupport.ArabicFixer.Fix(fields[0]);
+                        List_10_Players.GetChild(i - 1).GetComponent<Text>().text = fields[0].ToLower();
+                        List_10_Players.GetChild(i - 1).GetChild(0).GetComponent<Text>().text = fields[1];
+                        List_10_Players.GetChild(i - 1).GetChild(1).GetComponent<Text>().text = fields[2];
                     }
 
                     PlayerNameUI.text = ArabicSupport.ArabicFixer.Fix(PlayerPrefs.GetString("username").ToLower());
@@ -217,23 +217,23 @@ public class DataBase : MonoBehaviour
 
     bool Check_Email_Format(InputField input)
     {
-        bool _checkI = false;
-        bool _checkU = false;
+        bool hasAt = false;
+        bool hasDot = false;
 
         for (int z = 0; z < input.text.Length; z++)
         {
             string _txt = input.text[z].ToString();
             if (_txt == "@")
             {
-                _checkI = true;
+                hasAt = true;
             }
             else if (_txt == ".")
             {
-                _checkU = true;
+                hasDot = true;
             }
         }
 
-        return _checkI && _checkU;
+        return hasAt && hasDot;
     }
 
     void HideMessage()

@@ -26,7 +26,7 @@ public class Destroy_Gate : MonoBehaviour
             Health = _health + GPManager.LevelNum * 10;
         }
 
-        transform.Find("ProgressBar").GetComponent<ProgressBar>().StartHealt(Health);
+        transform.Find("ProgressBar").GetComponent<ProgressBar>().StartHealth(Health);
         transform.Find("ProgressBar").GetComponent<ProgressBar>().Reset();
     }
 

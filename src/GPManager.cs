@@ -225,12 +225,12 @@ public class GPManager : MonoBehaviour
             {
                 if (!EventSystem.current.IsPointerOverGameObject())
                 {
-                    Call_Figher_Plane(Input.mousePosition);
+                    Call_Fighter_Plane(Input.mousePosition);
                 }
             }
         }
     }
-    void Call_Figher_Plane(Vector2 position)
+    void Call_Fighter_Plane(Vector2 position)
     {
         Ray ray = Camera.main.ScreenPointToRay(position);
         RaycastHit hit;

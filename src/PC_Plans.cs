@@ -241,8 +241,8 @@ public class PC_Plans : MonoBehaviour
         {
             // From level 30 on, DestroyAllPlayers is switched on after a random delay. At level 30
             // the delay is 30 to 50 s, and it shortens as the level rises.
-            int dd = 80 - GPManager.LevelNum;
-            Invoke("Destroy_All_Player_Army", Random.Range(dd - 20, dd));
+            int maxDelay = 80 - GPManager.LevelNum;
+            Invoke("Destroy_All_Player_Army", Random.Range(maxDelay - 20, maxDelay));
         }
 
     }
@@ -271,36 +271,36 @@ public class PC_Plans : MonoBehaviour
             if (Time.time > timer) {
                 // Picking the unit type consumes one from its count even when no free position is
                 // found below, so that unit is never spawned.
-                string WhatumToSapwnTank = ChoseOneToCreate();
+                string unitToSpawn = ChoseOneToCreate();
                 timer = Time.time + invoke;
                 int r = Random.Range(0, Postions.childCount);
 
                 //Scan objects before targeting the point
                 for (int i = 0; i < EnemiesContainer.childCount; i++)
                 {
-                    Vector3 boxText = new Vector3(Postions.GetChild(r).position.x, 0.75f, Postions.GetChild(r).position.z);
-                    if (EnemiesContainer.GetChild(i).position == boxText)
+                    Vector3 spawnPoint = new Vector3(Postions.GetChild(r).position.x, 0.75f, Postions.GetChild(r).position.z);
+                    if (EnemiesContainer.GetChild(i).position == spawnPoint)
                     {
-                        if (WhatumToSapwnTank == "Cannon_1" || WhatumToSapwnTank == "Cannon_2" || WhatumToSapwnTank == "Cannon_3")
+                        if (unitToSpawn == "Cannon_1" || unitToSpawn == "Cannon_2" || unitToSpawn == "Cannon_3")
                         {
                             oldRandom = r;
                         }
                     }
                 }
 
-                int countingPostions = 5;
+                int rerollsLeft = 5;
                 // Rerolls up to six times to avoid the last used or blocked point. If every reroll
                 // fails, r is still that point and nothing is spawned.
-                while (r == oldRandom && countingPostions > -1)
+                while (r == oldRandom && rerollsLeft > -1)
                 {
                     r = Random.Range(0, Postions.childCount);
-                    countingPostions--;
+                    rerollsLeft--;
                     for (int i = 0; i < EnemiesContainer.childCount; i++)
                     {
-                        Vector3 boxText = new Vector3(Postions.GetChild(r).position.x, 0.75f, Postions.GetChild(r).position.z);
-                        if (EnemiesContainer.GetChild(i).position == boxText)
+                        Vector3 spawnPoint = new Vector3(Postions.GetChild(r).position.x, 0.75f, Postions.GetChild(r).position.z);
+                        if (EnemiesContainer.GetChild(i).position == spawnPoint)
                         {
-                            if (WhatumToSapwnTank == "Cannon_1" || WhatumToSapwnTank == "Cannon_2" || WhatumToSapwnTank == "Cannon_3")
+                            if (unitToSpawn == "Cannon_1" || unitToSpawn == "Cannon_2" || unitToSpawn == "Cannon_3")
                             {
                                 oldRandom = r;
                             }
@@ -312,7 +312,7 @@ public class PC_Plans : MonoBehaviour
                 {
                     oldRandom = r;
 
-                    Create(WhatumToSapwnTank, Postions.GetChild(r).position);
+                    Create(unitToSpawn, Postions.GetChild(r).position);
                     // Postions_fireLine children must line up index for index with Postions
                     // children.
                     Postions_fireLine.GetChild(r).GetComponent<Renderer>().enabled = true;
@@ -328,7 +328,7 @@ public class PC_Plans : MonoBehaviour
     private string ChoseOneToCreate()
     {
         int R = Random.Range(0, ListOfCounts.Count);
-        string NmaeItem = ListOfCounts[R].ObjectName;
+        string itemName = ListOfCounts[R].ObjectName;
         ObjectDetails a = ListOfCounts[R];
         a.ObjectCount--;
         if (a.ObjectCount <= 0)
@@ -339,7 +339,7 @@ public class PC_Plans : MonoBehaviour
             ListOfCounts[R] = a;
         }
 
-        return NmaeItem;
+        return itemName;
     }
 
     /// <summary>
@@ -387,12 +387,12 @@ public class PC_Plans : MonoBehaviour
 
         // Every plane shares the single PlaneTarget transform, so a later strike moves the point
         // that earlier planes are still heading for.
-        Transform Plane_Target = Instantiate(Resources.Load("Army/FPlane_1", typeof(Transform)), transform.position, Quaternion.identity) as Transform;
-        Plane_Target.position = new Vector3(0, 15, 0);
-        Plane_Target.tag = "Enemy";
-        Plane_Target.parent = ArmyManager.instance.Enemy_Container;
-        Plane_Target.GetComponent<FighterPlanesController>().currentTarget = PlaneTarget;
-        Plane_Target.GetComponent<FighterPlanesController>().StartMoving();
+        Transform fighterPlane = Instantiate(Resources.Load("Army/FPlane_1", typeof(Transform)), transform.position, Quaternion.identity) as Transform;
+        fighterPlane.position = new Vector3(0, 15, 0);
+        fighterPlane.tag = "Enemy";
+        fighterPlane.parent = ArmyManager.instance.Enemy_Container;
+        fighterPlane.GetComponent<FighterPlanesController>().currentTarget = PlaneTarget;
+        fighterPlane.GetComponent<FighterPlanesController>().StartMoving();
     }
 
 }

@@ -40,7 +40,7 @@ public class PlanesController : MonoBehaviour
     /// </summary>
     void Start()
     {
-        transform.Find("ProgressBar_Army").GetComponent<ProgressBar>().StartHealt(Health);
+        transform.Find("ProgressBar_Army").GetComponent<ProgressBar>().StartHealth(Health);
         StartingRotation = Model.localEulerAngles;
 
         if(PointerR != null && PointerL != null){

@@ -4,7 +4,7 @@ public class ProgressBar : MonoBehaviour
 {
     Transform ValueBar;
     float StartScaleX;
-    float StartPostionX;
+    float StartPositionX;
 
     public int Health = 100;
     int _health;
@@ -13,7 +13,7 @@ public class ProgressBar : MonoBehaviour
     {
         ValueBar = transform.Find("ValueBar");
         StartScaleX = ValueBar.localScale.x;
-        StartPostionX = ValueBar.localPosition.x;
+        StartPositionX = ValueBar.localPosition.x;
 
         _health = Health;
     }
@@ -21,7 +21,7 @@ public class ProgressBar : MonoBehaviour
     /// <summary>
     /// _health is the 100% reference; Health is what remains.
     /// </summary>
-    public void StartHealt(int value)
+    public void StartHealth(int value)
     {
         Health = value;
         _health = value;
@@ -50,6 +50,6 @@ public class ProgressBar : MonoBehaviour
     {
         Health = _health;
         ValueBar.localScale = new Vector3(StartScaleX, ValueBar.localScale.y, ValueBar.localScale.z);
-        ValueBar.localPosition = new Vector3(StartPostionX, ValueBar.localPosition.y, ValueBar.localPosition.z);
+        ValueBar.localPosition = new Vector3(StartPositionX, ValueBar.localPosition.y, ValueBar.localPosition.z);
     }
 }

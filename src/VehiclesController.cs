@@ -46,7 +46,7 @@ public class VehiclesController : MonoBehaviour
     {
         // The bar takes this unit's starting Health as 100%, so Health must be set before Start. A
         // child named "ProgressBar_Army" must exist.
-        transform.Find("ProgressBar_Army").GetComponent<ProgressBar>().StartHealt(Health);
+        transform.Find("ProgressBar_Army").GetComponent<ProgressBar>().StartHealth(Health);
     }
 
     void Update()
@@ -287,15 +287,15 @@ public class VehiclesController : MonoBehaviour
     {
         if (Rockets.Count > 0)
         {
-            bool List_Actives_Value = true;
+            bool allHidden = true;
             for (int i = 0; i < Rockets.Count; i++)
             {
                 if (Rockets[i].gameObject.activeSelf)
                 {
-                    List_Actives_Value = false;
+                    allHidden = false;
                 }
             }
-            if (List_Actives_Value)
+            if (allHidden)
             {
                 for (int i = 0; i < Rockets.Count; i++)
                 {
